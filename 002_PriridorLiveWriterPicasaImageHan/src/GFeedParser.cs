@@ -207,9 +207,10 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 				using (Stream imageStream = imageResponse.GetResponseStream())
 				{ 
 					// Image.FromStream needs its source stream to stay open for the image's
-					// lifetime, which matters because the stream is closed straight after this
-					// call.
-					image = Image.FromStream(imageStream); 
+					// lifetime, so the picture is copied into a Bitmap of its own before the
+					// stream is closed.
+					using (Image fetched = Image.FromStream(imageStream))
+						image = new Bitmap(fetched); 
 				} 
 			}
 			return image;

@@ -14,7 +14,7 @@ using WindowsLive.Writer.Api;
 
 namespace Priridor.LiveWriter.Picasa.ImageHandler
 {
-    public class PicasaConnect
+    public class PicasaConnect : IConnect
     {
 
 

@@ -45,7 +45,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 		public bool Connect(string user, string pwd)
 		{
 			string authPostData = String.Format(LOGIN_POST_DATA, HttpUtility.UrlEncode(user), HttpUtility.UrlEncode(pwd));
-			string authLocation = CLIENT_LOGIN_URL;
+			string authLocation = ServiceUrl(CLIENT_LOGIN_URL);
 			Uri authMethod = new Uri(authLocation);
 			string authContent = null;
 			// The login reply body is returned in authContent; on failure it holds an error text
@@ -74,7 +74,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 		{
 			// Needs a prior Connect or SetAuthorization, otherwise _settings is null and this
 			// throws.
-			Uri picasaLocation		= new Uri(String.Format(ALBUM_URI, _settings.UserID));
+			Uri picasaLocation		= new Uri(ServiceUrl(String.Format(ALBUM_URI, _settings.UserID)));
 			string picasaContent	= null;
 			bool success =  MakeWebRequest
 				(
@@ -122,7 +122,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 
 		public ArrayList GetImages(PicasaAlbum album)
 		{
-			Uri imageLocation = new Uri(string.Format(IMAGES_URI, _settings.UserID, album.AlbumID));
+			Uri imageLocation = new Uri(ServiceUrl(string.Format(IMAGES_URI, _settings.UserID, album.AlbumID)));
 			string imageContent = null;
 			bool success = MakeWebRequest
 				(
@@ -150,6 +150,17 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 		}
 
 		#region connect
+		/// <summary>
+		/// When the PICASA_SERVICE_URL setting is set, the address keeps its path and query but is
+		/// sent to that base address instead; otherwise it stays as written.
+		/// </summary>
+		internal static string ServiceUrl(string url)
+		{
+			string service = Environment.GetEnvironmentVariable("PICASA_SERVICE_URL");
+			if (String.IsNullOrEmpty(service)) return url;
+			return service.TrimEnd('/') + new Uri(url).PathAndQuery;
+		}
+
 		#region MakeWebRequest
 		internal static bool MakeWebRequest(Uri location, string method, string postData, string token, out string content)
 		{

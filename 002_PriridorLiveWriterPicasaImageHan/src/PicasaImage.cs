@@ -338,6 +338,15 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 		#endregion clone
 
 		#region internalclasses
+		/// <summary>
+		/// The layout a stored wrapping setting stands for when publishing: inline means no
+		/// alignment.
+		/// </summary>
+		public class AlignSetting
+		{
+			public const int None		= TextWrapping.CONST_INLINE;
+			public const int Left		= TextWrapping.CONST_LEFT;
+		}
 		public class TextWrapping
 		{
 			public const int CONST_LEFT			= 0;

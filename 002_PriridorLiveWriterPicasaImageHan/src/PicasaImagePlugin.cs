@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using WindowsLive.Writer.Api;
-using PicasaIntegration;
 using Priridor.LiveWriter.Picasa.ImageHandler;
 
 namespace Priridor.LiveWriter.Picasa.ImageHandler

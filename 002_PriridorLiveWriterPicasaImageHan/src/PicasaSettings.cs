@@ -1,5 +1,4 @@
 using System.Collections;
-using PicasaIntegration;
 
 namespace Priridor.LiveWriter.Picasa.ImageHandler
 {
