@@ -495,12 +495,13 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     // The old version file is deleted first. A file at this path afterwards can
                     // only have come from this download. The result is the file path, not its
                     // contents.
-                    string dv = string.Format(@"{0}\Friendly.Flickr.Version.txt", Application.StartupPath);
+                    string dv = Path.Combine(Application.StartupPath, "Friendly.Flickr.Version.txt");
                     if (File.Exists(dv))
                     {
                         File.Delete(dv);
                     }
-                    new FileDownloader("http://downloads.example/Program/Friendly.Flickr.Version.txt", dv).StartDownload();
+                    // FRIENDLY_FLICKR_VERSION_URL, when set, gives the address of the version file.
+                    new FileDownloader(Environment.GetEnvironmentVariable("FRIENDLY_FLICKR_VERSION_URL") ?? "http://downloads.example/Program/Friendly.Flickr.Version.txt", dv).StartDownload();
 
                     if (worker.CancellationPending)
                     {

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using FlickrNet;
 
-using com.drew.metadata;
 
 
 namespace WindowsLiveWriter.Friendly.Flickr

@@ -6,7 +6,6 @@ namespace WindowsLiveWriter.Friendly.Flickr
     using System.IO;
     using System.Text;
     using System.Windows.Forms;
-    using ExifLibrary;
     using FlickrNet;
 
     /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using WindowsLiveWriter.Api;
+using WindowsLive.Writer.Api;
 using System.Diagnostics;
 using System.Drawing;
 using System.ComponentModel;

@@ -10,10 +10,8 @@ using System.Drawing.Design;
 using System.IO;
 using System.Resources;
 using System.Text;
-using ExifLibrary;
 
 using FlickrNet;
-using Helpers;
 
 namespace WindowsLiveWriter.Friendly.Flickr
 {

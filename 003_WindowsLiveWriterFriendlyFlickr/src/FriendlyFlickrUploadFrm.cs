@@ -9,8 +9,6 @@ using System.Security.Cryptography;
 
 using FlickrNet;
 
-using com.drew.metadata;
-using com.drew.imaging.jpg;
 
 namespace WindowsLiveWriter.Friendly.Flickr
 {

@@ -6,10 +6,9 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using WindowsLiveWriter.Api.Forms;
+using WindowsLive.Writer.Api;
 using FlickrNet;
 using ICSharpCode.SharpZipLib.Zip;
-using ExifLibrary;
 using System.Diagnostics;
 
 namespace WindowsLiveWriter.Friendly.Flickr

@@ -1,0 +1,155 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using System.Reflection;
+using System.Xml;
+using FlickrNet;
+using ICSharpCode.SharpZipLib.Zip;
+using WindowsLiveWriter.Friendly.Flickr;
+using Xunit;
+
+namespace Tests003
+{
+    /// <summary>Rules carried by the custom controls of the Flickr forms.</summary>
+    [Collection("FlickrStore")]
+    public class ControlsTests
+    {
+        private const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Instance;
+
+        private static T Field<T>(object control, string name)
+        {
+            return (T)control.GetType().GetField(name, Any).GetValue(control);
+        }
+
+        private static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ctl" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        private static string NewJpeg(string dir, string name)
+        {
+            string file = Path.Combine(dir, name);
+            using (Bitmap bm = new Bitmap(4, 4))
+                bm.Save(file, ImageFormat.Jpeg);
+            return file;
+        }
+
+        [Fact]
+        public void KmlAndKmz_OnePlacemarkPerLocatedPhotoWithTemplateBalloon()
+        {
+            string dir = NewFolder();
+            string jpg = NewJpeg(dir, "9_s_m.jpg");
+            string url = new Uri(jpg).AbsoluteUri;
+            FFPhoto located = new FFPhoto(new Photo { PhotoId = "9", Title = "A & B", CleanTags = "x", Latitude = 25.5, Longitude = 121.25, MediumUrl = url });
+            FFPhoto nowhere = new FFPhoto(new Photo { PhotoId = "8", Title = "none", CleanTags = "", MediumUrl = url });
+            KmlFileCreator creator = new KmlFileCreator();
+            creator.KmzCreatorHtmlOnFlickr = "<b>{title}</b><img src=\"{image}\">";
+            creator.KmzCreatorHtmlOnHardDisk = "<img src=\"{image}\">";
+            MethodInfo create = typeof(KmlFileCreator).GetMethod("CreateFile", Any);
+            object[] photos = { new FFPhoto[] { located, nowhere }, PhotoSizeType.Medium };
+
+            string kml = Path.Combine(dir, "a.kml");
+            Assert.Equal(1, create.Invoke(creator, new object[] { kml, photos[0], photos[1] }));
+            XmlDocument doc = new XmlDocument();
+            doc.Load(kml);
+            XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
+            ns.AddNamespace("k", "http://www.opengis.net/kml/2.2");
+            Assert.Equal("A & B", doc.SelectSingleNode("//k:Placemark/k:name", ns).InnerText);
+            Assert.Equal("121.25,25.5,0", doc.SelectSingleNode("//k:Placemark/k:Point/k:coordinates", ns).InnerText);
+            Assert.Equal("<b>A &amp; B</b><img src=\"" + url + "\">", doc.SelectSingleNode("//k:Placemark/k:description", ns).InnerText);
+
+            // A KMZ carries the picture and its balloon points at the copy inside.
+            string kmz = Path.Combine(dir, "a.kmz");
+            Assert.Equal(1, create.Invoke(creator, new object[] { kmz, photos[0], photos[1] }));
+            using (ZipFile zip = new ZipFile(kmz))
+            {
+                using (StreamReader reader = new StreamReader(zip.GetInputStream(zip.GetEntry("doc.kml"))))
+                    Assert.Contains("<![CDATA[<img src=\"files/9_s_m.jpg\">]]>", reader.ReadToEnd());
+                Assert.Equal(new FileInfo(jpg).Length, zip.GetEntry("files/9_s_m.jpg").Size);
+            }
+        }
+
+        [Fact]
+        public void PhotoFlow_FileTileComesLast_SortsAndRemovesOnlySelected()
+        {
+            string dir = NewFolder();
+            PhotoFlow flow = new PhotoFlow();
+            int changes = 0;
+            flow.SelectedChangeEvent += delegate { changes++; };
+            string[] names = { "b.jpg", "c.jpg", "a.jpg" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                flow.Add(NewJpeg(dir, names[i]), DisplayType.FileOnDisk, null, null, false);
+                PhotoFrm last = (PhotoFrm)flow.Controls[flow.Controls.Count - 1];
+                Assert.Equal(names[i], Path.GetFileName(last.FFPhoto.PhotoParameter.FileName));
+                // b oldest, a newest.
+                last.FFPhoto.PhotoParameter.ExifTime = new DateTime(2020, 1, 1).AddDays(i);
+            }
+            Func<string> order = delegate
+            {
+                string s = "";
+                foreach (FFPhoto p in flow.GetItems())
+                    s += Path.GetFileNameWithoutExtension(p.PhotoParameter.FileName);
+                return s;
+            };
+            flow.Sort(PictureSortType.FileNameAsc);
+            Assert.Equal("abc", order());
+            flow.Sort(PictureSortType.FileNameDesc);
+            Assert.Equal("cba", order());
+            flow.Sort(PictureSortType.TakenTimeDesc);
+            Assert.Equal("acb", order());
+            flow.Sort(PictureSortType.TakenTimeAsc);
+            Assert.Equal("bca", order());
+
+            ((PhotoFrm)flow.Controls[1]).Selected = true;
+            Assert.Single(flow.GetSelectedItems());
+            flow.Remove();
+            Assert.Equal(2, flow.Count);
+            Assert.Equal("ba", order());
+            Assert.Empty(flow.GetSelectedItems());
+            Assert.Equal(1, changes);
+            flow.SelectAll();
+            Assert.Equal(2, flow.GetSelectedItems().Length);
+            flow.UnSelectAll();
+            Assert.Empty(flow.GetSelectedItems());
+        }
+    
+        [Fact]
+        public void Editor_SavesTitleDescriptionAndTags_AQuotedTagKeepsItsSpace()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", NewFolder());
+            string store = TestStore.Create();
+            FriendlyFlickr.Token = TestStore.Token;
+            Photo photo = FriendlyFlickr.Flickr().PhotosSearch(new PhotoSearchOptions { UserId = TestStore.Account, Extras = PhotoSearchExtras.All, Page = 1, PerPage = 50 })
+                .PhotoCollection.First(p => p.PhotoId == "1002");
+            FFPhoto ff = new FFPhoto(photo);
+            FriendlyFlickrInsertFrm.GetFilckrPhotoInfo(ff);
+            using (Form form = new Form())
+            {
+                form.Size = new System.Drawing.Size(400, 600);
+                EditorFrm editor = new EditorFrm();
+                editor.Dock = DockStyle.Fill;
+                form.Controls.Add(editor);
+                form.Show();
+                typeof(EditorFrm).GetMethod("EditorFrm_DragDrop", Any).Invoke(editor, new object[] { editor,
+                    new DragEventArgs(new DataObject(new FFPhoto[] { ff }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+                Assert.Equal("City in the rain", Field<TextBox>(editor, "textBox1").Text);
+                Field<TextBox>(editor, "textBox1").Text = "Rain";
+                Field<TextBox>(editor, "textBox2").Text = "Wet";
+                Field<TextBox>(editor, "textBox3").Text = "one \"two words\"";
+                Field<Button>(editor, "button1").PerformClick();
+            }
+            XElement saved = TestStore.Find(store, "/store/photos/photo[@id='1002']");
+            Assert.Equal("Rain", (string)saved.Attribute("title"));
+            Assert.Equal("Wet", (string)saved.Attribute("description"));
+            Assert.Equal(new[] { "one", "two words" }, saved.Elements("tag").Select(t => t.Value).ToArray());
+            Assert.Equal("one;;;two words", new PhotoInfoFile(photo.PhotoId + "_" + photo.Secret + "_t.xml").Tag);
+        }
+    }
+}
