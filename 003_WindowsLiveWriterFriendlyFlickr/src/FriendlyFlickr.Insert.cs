@@ -495,7 +495,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     // The old version file is deleted first. A file at this path afterwards can
                     // only have come from this download. The result is the file path, not its
                     // contents.
-                    string dv = Path.Combine(Application.StartupPath, "Friendly.Flickr.Version.txt");
+                    string dv = string.Format(@"{0}\Friendly.Flickr.Version.txt", Application.StartupPath);
                     if (File.Exists(dv))
                     {
                         File.Delete(dv);

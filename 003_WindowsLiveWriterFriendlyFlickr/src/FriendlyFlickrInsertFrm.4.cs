@@ -456,6 +456,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             // write the same values back into the settings.
             this.editorFrm1.Width = 0;
             this.kmlFileCreator1.Width = 0;
+            this.panel1.Width = 0;
             this.checkBox11.Checked = FriendlyFlickr.Settings.SummaryListGetPhotoInfo;
             this.checkBox12.Checked = FriendlyFlickr.Settings.SummaryListGetExif;
             this.checkBox13.Checked = FriendlyFlickr.Settings.SummaryListGetSet;
