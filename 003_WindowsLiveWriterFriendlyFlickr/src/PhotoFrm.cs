@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using Telnofen.Tools;
 
 namespace WindowsLiveWriter.Friendly.Flickr
 {
@@ -225,9 +226,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
             Rectangle frame = new Rectangle(0, 0, Width - 1, Height - 1);
             if (mySelected)
             {
-                using (GraphicsPath path = RoundRectangle(frame, 5))
                 using (Brush b = new SolidBrush(Color.LightSteelBlue))
-                    g.FillPath(b, path);
+                    TelnofenGraphics.FillRoundRectange(g, b, frame, 5);
             }
             using (Pen pen = new Pen(mySelected ? Color.SteelBlue : Color.LightGray))
                 DrawRoundRectange(g, pen, frame, 5);
@@ -243,22 +243,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 TextFormatFlags.HorizontalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.WordBreak);
         }
 
-        private static GraphicsPath RoundRectangle(Rectangle r, int radius)
-        {
-            GraphicsPath path = new GraphicsPath();
-            int d = radius * 2;
-            path.AddArc(r.X, r.Y, d, d, 180, 90);
-            path.AddArc(r.Right - d, r.Y, d, d, 270, 90);
-            path.AddArc(r.Right - d, r.Bottom - d, d, d, 0, 90);
-            path.AddArc(r.X, r.Bottom - d, d, d, 90, 90);
-            path.CloseFigure();
-            return path;
-        }
-
         public static void DrawRoundRectange(Graphics g, Pen pen, Rectangle rect, int radius)
         {
-            using (GraphicsPath path = RoundRectangle(rect, radius))
-                g.DrawPath(pen, path);
+            TelnofenGraphics.DrawRoundRectange(g, pen, rect, radius);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
