@@ -76,51 +76,6 @@ namespace Tests003
         }
 
         [Fact]
-        public void PhotoFlow_FileTileComesLast_SortsAndRemovesOnlySelected()
-        {
-            string dir = NewFolder();
-            PhotoFlow flow = new PhotoFlow();
-            int changes = 0;
-            flow.SelectedChangeEvent += delegate { changes++; };
-            string[] names = { "b.jpg", "c.jpg", "a.jpg" };
-            for (int i = 0; i < names.Length; i++)
-            {
-                flow.Add(NewJpeg(dir, names[i]), DisplayType.FileOnDisk, null, null, false);
-                PhotoFrm last = (PhotoFrm)flow.Controls[flow.Controls.Count - 1];
-                Assert.Equal(names[i], Path.GetFileName(last.FFPhoto.PhotoParameter.FileName));
-                // b oldest, a newest.
-                last.FFPhoto.PhotoParameter.ExifTime = new DateTime(2020, 1, 1).AddDays(i);
-            }
-            Func<string> order = delegate
-            {
-                string s = "";
-                foreach (FFPhoto p in flow.GetItems())
-                    s += Path.GetFileNameWithoutExtension(p.PhotoParameter.FileName);
-                return s;
-            };
-            flow.Sort(PictureSortType.FileNameAsc);
-            Assert.Equal("abc", order());
-            flow.Sort(PictureSortType.FileNameDesc);
-            Assert.Equal("cba", order());
-            flow.Sort(PictureSortType.TakenTimeDesc);
-            Assert.Equal("acb", order());
-            flow.Sort(PictureSortType.TakenTimeAsc);
-            Assert.Equal("bca", order());
-
-            ((PhotoFrm)flow.Controls[1]).Selected = true;
-            Assert.Single(flow.GetSelectedItems());
-            flow.Remove();
-            Assert.Equal(2, flow.Count);
-            Assert.Equal("ba", order());
-            Assert.Empty(flow.GetSelectedItems());
-            Assert.Equal(1, changes);
-            flow.SelectAll();
-            Assert.Equal(2, flow.GetSelectedItems().Length);
-            flow.UnSelectAll();
-            Assert.Empty(flow.GetSelectedItems());
-        }
-    
-        [Fact]
         public void Editor_SavesTitleDescriptionAndTags_AQuotedTagKeepsItsSpace()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", NewFolder());

@@ -157,6 +157,8 @@ namespace Tests003
         {
             Environment.SetEnvironmentVariable("FRIENDLY_FLICKR_VERSION_URL", new Uri(Path.Combine(Path.GetTempPath(), "none.txt")).AbsoluteUri);
             FriendlyFlickr.Settings.EnableLayout = FriendlyFlickr.Settings.EnableAdvanceLayout = FriendlyFlickr.Settings.EnableBBCode = false;
+            // Earlier tests may leave the summary list chosen; the photo goes into the grid.
+            FriendlyFlickr.Settings.SearchSummaryList = false;
             string content = "before";
             Assert.Equal(DialogResult.Cancel, ShowPlugin(ref content, dialog => dialog.Close()));
             Assert.Equal("before", content);
