@@ -317,6 +317,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
         {
             if (e.Error == null)
             {
+                // A copy of the loaded picture, which Mono's PictureBox paints (it leaves a loaded
+                // JPEG blank).
+                pictureBox1.Image = new Bitmap(pictureBox1.Image);
                 myImage[comboBox1.SelectedIndex] = pictureBox1.Image;            
             }
             else
