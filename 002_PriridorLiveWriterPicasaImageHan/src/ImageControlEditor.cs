@@ -278,6 +278,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			if(_con.Connect(this.textBoxAccount.Text, this.textBoxPassword.Text))
 			{
 				DisplayMessage("Connected!");
+				_settings		= new InformationBag(SelectedContent.Properties);	//Logging out dropped the content's bag.
 				DisplayMessage("Getting list of albums...Please wait");
 				_con.GetAlbums();
 				DisplayMessage("Albums loaded!");

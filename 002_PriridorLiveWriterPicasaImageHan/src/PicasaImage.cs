@@ -329,10 +329,8 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			pi.ImageItem = new Bitmap(this.ImageItem);
 			pi.ImageID = this.ImageID;
 			pi.Title = this.Title;
-			// Wrapping and margins are shared by reference, so changing them on the clone changes
-			// the source too.
-			pi.Wrapping = this.Wrapping;
-			pi.Margin = this.Margin;
+			pi.Wrapping.Setting = this.Wrapping.Setting;
+			pi.Margin = new Margins { Left = this.Margin.Left, Right = this.Margin.Right, Top = this.Margin.Top, Bottom = this.Margin.Bottom };
 			return pi;
 		}
 		#endregion clone

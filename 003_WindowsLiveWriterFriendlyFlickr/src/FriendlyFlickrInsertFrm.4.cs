@@ -987,7 +987,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 
             if (this.myIsChangeWidth)
             {
-                this.Width -= 365;
+                this.Width -= 320;
                 this.myIsChangeWidth = false;
                 var workingArea = System.Windows.Forms.Screen.GetWorkingArea(this);
                 this.Left = (workingArea.Width - this.Width) / 2;

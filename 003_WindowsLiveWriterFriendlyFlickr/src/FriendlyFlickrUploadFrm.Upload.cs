@@ -61,6 +61,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         }
                         catch { }
                     }
+                    LoadGroupIcons();
                 }
                 catch { }
                 this.Cursor = Cursors.Default;
@@ -68,6 +69,34 @@ namespace WindowsLiveWriter.Friendly.Flickr
             相片集FLP.Invalidate();
             群組FLP.Invalidate();
             photoFlow1_SelectedChangeEvent();
+        }
+
+        /// <summary>
+        /// Gives each group tile its group's icon, fetched off the UI thread; a group without one
+        /// shows no picture.
+        /// </summary>
+        private void LoadGroupIcons()
+        {
+            GroupsFrm[] tiles = 群組FLP.Controls.Cast<GroupsFrm>().ToArray();
+            BackgroundWorker bw = new BackgroundWorker();
+            bw.WorkerReportsProgress = true;
+            bw.DoWork += delegate
+            {
+                for (int i = 0; i < tiles.Length; i++)
+                {
+                    Bitmap bm = null;
+                    try
+                    {
+                        Uri icon = FriendlyFlickr.Flickr().GroupsGetInfo(tiles[i].GroupInfo.GroupId).GroupIconUrl;
+                        if (icon != null)
+                            bm = FriendlyFlickr.Settings.UsesProxy ? new BitmapDownloader(icon.AbsoluteUri, string.Format("{0}:{1}", FriendlyFlickr.Settings.ProxyUri, FriendlyFlickr.Settings.ProxyPort)).StartDownload() : new BitmapDownloader(icon.AbsoluteUri).StartDownload();
+                    }
+                    catch { }
+                    bw.ReportProgress(i, bm);
+                }
+            };
+            bw.ProgressChanged += delegate(object sender, ProgressChangedEventArgs e) { tiles[e.ProgressPercentage].SetPictureImage((Image)e.UserState); };
+            bw.RunWorkerAsync();
         }
 
         private void CreateBackgroundAction(BackgroundState state)

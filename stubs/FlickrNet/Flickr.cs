@@ -87,8 +87,7 @@ namespace FlickrNet
             {
                 XElement person = Find(s, "people", userId, "User not found");
                 XElement latest = Visible(s, Caller(s)).Where(p => A(p, "owner") == userId).OrderByDescending(p => Date(p, "posted")).FirstOrDefault();
-                string icon = A(person, "icon") != "" ? Path.Combine(store, A(person, "icon")) : latest == null ? null : SizeFile(latest, 0);
-                return new Person { UserName = A(person, "name"), PhotosUrl = new Uri(store).AbsoluteUri, BuddyIconUrl = icon == null ? null : new Uri(icon) };
+                return new Person { UserName = A(person, "name"), PhotosUrl = new Uri(store).AbsoluteUri, BuddyIconUrl = Icon(person, latest) };
             });
         }
 
@@ -373,8 +372,17 @@ namespace FlickrNet
             return Use(false, s =>
             {
                 XElement g = Find(s, "groups", groupId, "Group not found");
-                return new GroupFullInfo { ThrottleInfo = new GroupThrottleInfo { Mode = Throttle(g), Count = N(g, "count") } };
+                XElement latest = g.Elements("photo").OrderByDescending(e => Date(e, "added"))
+                    .Select(e => Visible(s, Caller(s)).FirstOrDefault(p => A(p, "id") == A(e, "id"))).FirstOrDefault(p => p != null);
+                return new GroupFullInfo { ThrottleInfo = new GroupThrottleInfo { Mode = Throttle(g), Count = N(g, "count") }, GroupIconUrl = Icon(g, latest) };
             });
+        }
+
+        // A person's or group's icon: the store's file named by its icon attribute, else the square size of the latest photo.
+        Uri Icon(XElement e, XElement latest)
+        {
+            string icon = A(e, "icon") != "" ? Path.Combine(store, A(e, "icon")) : latest == null ? null : SizeFile(latest, 0);
+            return icon == null ? null : new Uri(icon);
         }
 
         // The group's throttle caps how many photos one member may add per day, week, month or ever.

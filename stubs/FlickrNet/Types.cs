@@ -106,5 +106,6 @@ namespace FlickrNet
     public class GroupFullInfo
     {
         public GroupThrottleInfo ThrottleInfo { get; set; }
+        public Uri GroupIconUrl { get; set; }
     }
 }

@@ -112,17 +112,27 @@ namespace WriterHost
             editor.SelectedContent = newContent;
         }
 
-        // Puts the content's HTML in place of the HTML it had before; new content goes in at the caret.
+        // Puts the content's HTML, in an element laid out as the content's Layout says, in place of the HTML
+        // it had before; new content goes in at the caret.
         private void PutHtml(SmartContentSource smart, ISmartContent content)
         {
             string html = smart.GeneratePublishHtml(content, _context);
+            ILayoutStyle layout = content.Layout;
+            html = string.Format("<div style=\"{0}; margin: {1}px {2}px {3}px {4}px\">{5}</div>",
+                layout.Alignment == Alignment.None ? "display: inline" : "float: " + layout.Alignment.ToString().ToLowerInvariant(),
+                layout.TopMargin, layout.RightMargin, layout.BottomMargin, layout.LeftMargin, html);
             string old;
             int at = _html.TryGetValue(content, out old) && !string.IsNullOrEmpty(old) ? _post.Text.IndexOf(old, StringComparison.Ordinal) : -1;
             if (at >= 0)
-                _post.Select(at, old.Length);
+            {
+                _post.Text = _post.Text.Remove(at, old.Length).Insert(at, html);
+                _post.SelectionStart = at + html.Length;
+            }
             else
+            {
                 _post.SelectionLength = 0;
-            _post.SelectedText = html;
+                _post.SelectedText = html;
+            }
             _html[content] = html;
         }
 

@@ -171,6 +171,11 @@ namespace Tests002
             Find<Button>(_editor, "buttonConnect").PerformClick();
             Assert.Empty(Albums.Items);
             Assert.Equal("&Log in", Find<Button>(_editor, "buttonConnect").Text);
+
+            Login("ann", "secret");
+            ChooseAlbum("Trip");
+            InsertImage("a.jpg", Done);
+            Assert.Contains("Trip/s72/a.jpg", Post);
         }
 
         [Fact]
@@ -209,8 +214,11 @@ namespace Tests002
             });
             string trip = _server.BaseUrl + "picasa/ann/Trip/";
             string html = "<a href=\"" + trip + "s400/a.jpg\" atomicselection=\"true\"><img style=\"border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px\" height=\"72\" src=\"" + trip + "s144/a.jpg\" width=\"144\" ></a>";
-            Assert.Contains(html, Post);
+            Assert.Contains("<div style=\"float: left; margin: 5px 10px 0px 0px\"><p>" + html, Post);
             Assert.DoesNotContain("Picasa Content", Post);
+            PicasaImage shown = (PicasaImage)Images.Controls.OfType<Button>().First().Tag;
+            Assert.Equal(PicasaImage.TextWrapping.CONST_INLINE, shown.Wrapping.Setting);
+            Assert.Equal(0, shown.Margin.Top);
             Assert.Equal(Alignment.Left, Content.Layout.Alignment);
             Assert.Equal(new[] { 5, 10, 0, 0 }, new[] { Content.Layout.TopMargin, Content.Layout.RightMargin, Content.Layout.BottomMargin, Content.Layout.LeftMargin });
             using (Image served = Image.FromStream(new WebClient { Proxy = null }.OpenRead(trip + "s144/a.jpg")))
@@ -241,10 +249,11 @@ namespace Tests002
                 slideshow = Find<RadioButton>(dialog, "radioButtonSlideshow").Checked;
                 Find<RadioButton>(dialog, "radioButtonImage").Checked = true;
                 Find<RadioButton>(dialog, "radioButtonLinkDisabled").Checked = true;
+                Find<ComboBox>(dialog, "comboBoxWrapping").SelectedItem = "right";
                 Done(dialog);
             });
             Assert.True(slideshow);
-            Assert.Contains("<p><img style=\"border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px\" height=\"400\" src=\"" + _server.BaseUrl + "picasa/ann/Trip/s400/b.jpg\" width=\"200\" ></p>", Post);
+            Assert.Contains("<div style=\"float: right; margin: 0px 0px 0px 0px\"><p><img style=\"border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px\" height=\"400\" src=\"" + _server.BaseUrl + "picasa/ann/Trip/s400/b.jpg\" width=\"200\" ></p>", Post);
             Assert.DoesNotContain("<embed", Post);
         }
 

@@ -438,6 +438,7 @@ namespace Tests003
             ((Button)typeof(EditorFrm).GetField("button2", Any).GetValue(editor)).PerformClick();
             Assert.Equal(0, F<Panel>("panel1").Width);
             Assert.False(editor.Visible);
+            Assert.Equal(form.MinimumSize.Width, form.Width);
         }
 
         [Fact]

@@ -9,6 +9,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using FlickrNet;
+using Telnofen.Tools;
 using WindowsLiveWriter.Friendly.Flickr;
 using Xunit;
 
@@ -47,6 +48,9 @@ namespace Tests003
         public void SignIn_ShowsTheAccountWithItsAlbumsAndGroupsAndLimits()
         {
             FriendlyFlickr.Token = "";
+            XDocument doc = TestStore.Load(store);
+            doc.Root.Element("groups").Elements("group").Single(g => (string)g.Attribute("id") == "31003@N31").SetAttributeValue("member", 1);
+            doc.Save(Path.Combine(store, "store.xml"));
             Open();
             Assert.True(Get<LinkLabel>("linkLabel1").Visible);
             Assert.Empty(Get<FlowLayoutPanel>("群組FLP").Controls);
@@ -63,6 +67,12 @@ namespace Tests003
             Assert.Equal(s.Element("groups").Elements("group").Count(g => (string)g.Attribute("member") == "1"), groups.Length);
             Assert.NotEmpty(groups);
             Assert.All(groups, g => Assert.Matches("^(No Limit|Limit: .+)$", Field<Label>(g, "label3").Text));
+            // Each group's picture is its latest photo; the group without photos shows none.
+            Get<TabControl>("tabControl1").SelectedTab = Get<TabPage>("tabPage3");
+            GraphicsCom[] pictures = groups.Select(g => Field<GraphicsCom>(g, "graphicsCom1")).ToArray();
+            for (int i = 0; i < 500 && pictures.Any(p => p.Image == null && p.Visible); i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+            Assert.Equal(new[] { true, true, false }, pictures.Select(p => p.Visible));
+            Assert.All(pictures.Take(2), p => Assert.Equal(new System.Drawing.Size(75, 75), p.Image.Size));
         }
 
         [Fact]
