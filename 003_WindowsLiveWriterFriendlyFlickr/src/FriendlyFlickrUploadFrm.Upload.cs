@@ -49,19 +49,24 @@ namespace WindowsLiveWriter.Friendly.Flickr
                             相片集FLP.Controls.Add(sf);
                         }
                     }
+                    List<Uri> icons = new List<Uri>();
                     foreach (MemberGroupInfo group in f.GroupsPoolsGetGroups())
                     {
                         GroupsFrm gf = new GroupsFrm(group);
                         gf.TabStop = true;
                         gf.CheckChangeEvent += new GroupsCheckChangeHandler(gf_CheckChangeEvent);
                         群組FLP.Controls.Add(gf);
+                        Uri icon = null;
                         try
                         {
-                            gf.SetGroupFullInfo(f.GroupsGetInfo(group.GroupId));
+                            GroupFullInfo info = f.GroupsGetInfo(group.GroupId);
+                            gf.SetGroupFullInfo(info);
+                            icon = info.GroupIconUrl;
                         }
                         catch { }
+                        icons.Add(icon);
                     }
-                    LoadGroupIcons();
+                    LoadGroupIcons(icons);
                 }
                 catch { }
                 this.Cursor = Cursors.Default;
@@ -72,10 +77,10 @@ namespace WindowsLiveWriter.Friendly.Flickr
         }
 
         /// <summary>
-        /// Gives each group tile its group's icon, fetched off the UI thread; a group without one
-        /// shows no picture.
+        /// Gives each group tile the picture at its icon address (in the tiles' order), downloaded
+        /// off the UI thread; a group without one shows no picture.
         /// </summary>
-        private void LoadGroupIcons()
+        private void LoadGroupIcons(List<Uri> icons)
         {
             GroupsFrm[] tiles = 群組FLP.Controls.Cast<GroupsFrm>().ToArray();
             BackgroundWorker bw = new BackgroundWorker();
@@ -85,13 +90,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 for (int i = 0; i < tiles.Length; i++)
                 {
                     Bitmap bm = null;
-                    try
-                    {
-                        Uri icon = FriendlyFlickr.Flickr().GroupsGetInfo(tiles[i].GroupInfo.GroupId).GroupIconUrl;
-                        if (icon != null)
-                            bm = FriendlyFlickr.Settings.UsesProxy ? new BitmapDownloader(icon.AbsoluteUri, string.Format("{0}:{1}", FriendlyFlickr.Settings.ProxyUri, FriendlyFlickr.Settings.ProxyPort)).StartDownload() : new BitmapDownloader(icon.AbsoluteUri).StartDownload();
-                    }
-                    catch { }
+                    if (icons[i] != null)
+                        bm = FriendlyFlickr.Settings.UsesProxy ? new BitmapDownloader(icons[i].AbsoluteUri, string.Format("{0}:{1}", FriendlyFlickr.Settings.ProxyUri, FriendlyFlickr.Settings.ProxyPort)).StartDownload() : new BitmapDownloader(icons[i].AbsoluteUri).StartDownload();
                     bw.ReportProgress(i, bm);
                 }
             };
