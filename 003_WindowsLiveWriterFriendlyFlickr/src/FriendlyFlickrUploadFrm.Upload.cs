@@ -87,7 +87,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
             bw.WorkerReportsProgress = true;
             bw.DoWork += delegate
             {
-                for (int i = 0; i < tiles.Length; i++)
+                // Stops when the dialog has been closed.
+                for (int i = 0; i < tiles.Length && !IsDisposed; i++)
                 {
                     Bitmap bm = null;
                     if (icons[i] != null)
@@ -95,7 +96,11 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     bw.ReportProgress(i, bm);
                 }
             };
-            bw.ProgressChanged += delegate(object sender, ProgressChangedEventArgs e) { tiles[e.ProgressPercentage].SetPictureImage((Image)e.UserState); };
+            bw.ProgressChanged += delegate(object sender, ProgressChangedEventArgs e)
+            {
+                if (!IsDisposed)
+                    tiles[e.ProgressPercentage].SetPictureImage((Image)e.UserState);
+            };
             bw.RunWorkerAsync();
         }
 
