@@ -166,7 +166,7 @@ namespace FlickrNet
                 string caller = Caller(s);
                 XElement set = Find(s, "sets", photosetId, "Photoset not found");
                 Photoset r = ToSet(s, set, caller);
-                r.PhotoCollection = Page(s, SetPhotos(s, set, caller), page, perPage <= 0 ? 500 : perPage, extras).PhotoCollection;
+                r.PhotoCollection = Page(s, Listed(s, set.Elements("photo"), caller), page, perPage <= 0 ? 500 : perPage, extras).PhotoCollection;
                 return r;
             });
         }
@@ -372,8 +372,7 @@ namespace FlickrNet
             return Use(false, s =>
             {
                 XElement g = Find(s, "groups", groupId, "Group not found");
-                XElement latest = g.Elements("photo").OrderByDescending(e => Date(e, "added"))
-                    .Select(e => Visible(s, Caller(s)).FirstOrDefault(p => A(p, "id") == A(e, "id"))).FirstOrDefault(p => p != null);
+                XElement latest = Listed(s, g.Elements("photo").OrderByDescending(e => Date(e, "added")), Caller(s)).FirstOrDefault();
                 return new GroupFullInfo { ThrottleInfo = new GroupThrottleInfo { Mode = Throttle(g), Count = N(g, "count") }, GroupIconUrl = Icon(g, latest) };
             });
         }
@@ -636,9 +635,10 @@ namespace FlickrNet
             };
         }
 
-        IEnumerable<XElement> SetPhotos(XElement s, XElement set, string caller)
+        // The visible photos that a set's or a group's photo elements name, in their order.
+        IEnumerable<XElement> Listed(XElement s, IEnumerable<XElement> members, string caller)
         {
-            return set.Elements("photo").Select(e => Visible(s, caller).FirstOrDefault(p => A(p, "id") == A(e, "id"))).Where(p => p != null);
+            return members.Select(e => Visible(s, caller).FirstOrDefault(p => A(p, "id") == A(e, "id"))).Where(p => p != null);
         }
 
         Photoset ToSet(XElement s, XElement set, string caller)
@@ -647,7 +647,7 @@ namespace FlickrNet
             return new Photoset
             {
                 PhotosetId = A(set, "id"), Title = A(set, "title"), Description = A(set, "description"), 
-                NumberOfPhotos = SetPhotos(s, set, caller).Count(), PhotosetSquareThumbnailUrl = primary == null ? null : SizeUrl(primary, 0)
+                NumberOfPhotos = Listed(s, set.Elements("photo"), caller).Count(), PhotosetSquareThumbnailUrl = primary == null ? null : SizeUrl(primary, 0)
             };
         }
 
