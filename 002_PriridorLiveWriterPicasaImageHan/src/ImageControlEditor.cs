@@ -33,6 +33,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 
 		private PicasaFeedConnector _con = null;
 		private InformationBag _settings = null;
+		private ToolTip _toolTipImage = new ToolTip();	//One tooltip serves every picture.
 		
 
 		public ImageControlEditor(ISmartContentEditorSite contentEditorSite)
@@ -66,6 +67,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 				{
 					components.Dispose();
 				}
+				_toolTipImage.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -390,7 +392,8 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			// ends at 24.
 			int startX		= 35;
 			int startY		= 5;
-			panelImages.Controls.Clear();
+			while(panelImages.Controls.Count > 0)
+				panelImages.Controls[0].Dispose();	//Disposing a control also removes it from the panel.
 			Application.DoEvents();
 
 			// Progress events from the static parser are shown in the status bar while GetImages
@@ -441,11 +444,11 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 					panelImages.Controls.Add(button);
 				}
 				
-				// A new delegate instance still removes the handler, because delegates compare
-				// equal by target and method.
-				GFeedParser.ImageLoading -= new EventHandler(GFeedParser_ImageLoading);
 				panelImages.ResumeLayout(true);
 			}
+			// A new delegate instance still removes the handler, because delegates compare
+			// equal by target and method.
+			GFeedParser.ImageLoading -= new EventHandler(GFeedParser_ImageLoading);
 		}
 
 		//An image has been doubleclicked.
@@ -466,6 +469,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 				this._settings.Image	= clone.Serialize();	//The image has been edited. Save.
 				OnContentEdited();
 			}
+			d.Dispose();
 		}
 
 		private void buttonUpload_Click(object sender, System.EventArgs e)
@@ -473,6 +477,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			UploadForm form				= new UploadForm(_con.Settings);
 			form.AlbumAdded				+= new EventHandler(AlbumCreated);
 			form.ShowDialog(this);
+			form.Dispose();
 		}
 
 		private void AlbumCreated(object sender, System.EventArgs e)
@@ -499,6 +504,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 				this._settings.Image = image.Serialize();	//The image has been edited. Save.
 				OnContentEdited();
 			}
+			d.Dispose();
 		}
 
 		private void buttonRefresh_Click(object sender, System.EventArgs e)
@@ -518,7 +524,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			if(box == null) return;
 			PicasaImage image	= box.Tag as PicasaImage;
 			string tip			= String.Format("{0} x {1}\n{2}", image.OriginalWidth, image.OriginalHeight, image.Title);
-			ToolTip tt			= new ToolTip();
+			ToolTip tt			= _toolTipImage;
 			tt.AutoPopDelay		= 5000;
 			tt.InitialDelay		= 200;
 			tt.ReshowDelay		= 500;
@@ -542,6 +548,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 				this._settings.Image	= clone.Serialize();	//The image has been edited. Save.
 				OnContentEdited();
 			}
+			d.Dispose();
 		}
 
 		private void GFeedParser_ImageLoading(object sender, EventArgs e)
@@ -556,7 +563,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			//Show help dialog.
 			HelpDialog d = new HelpDialog();
 			d.ShowDialog(this);
-
+			d.Dispose();
 		}
 	}
 }

@@ -809,9 +809,9 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
             if (radioButtonImage.Checked)
             {
                 groupBoxLinks.Enabled = true ;
-                // Enables all four margin boxes even under "no margins", leaving them editable
-                // until the margins choice is changed.
                 EnableWrappingGroup(true);
+                // The margins choice then disables the four margin boxes again under "no margins".
+                ComboBoxMarginsSelectedIndexChanged(comboBoxMargins, EventArgs.Empty);
             }
             else
             {

@@ -101,8 +101,8 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                 string postData = "Email=" + System.Web.HttpUtility.UrlEncode(user) + "&Passwd=" + System.Web.HttpUtility.UrlEncode(pwd) + "&service=lh2&source=priridor-picasa-1";
                 DoClientLogin(postData, user, pwd);
 
-                // The same encoded credentials are appended again here. The POST body therefore
-                // carries Email and Passwd twice, along with the service and source fields.
+                // The POST body carries Email and Passwd once, along with the service and source
+                // fields.
                 DoServiceLogin(postData, user, pwd);
 
                 DoCheckCookie();
@@ -115,6 +115,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                 // Listeners are raised only when every step returns without throwing. Read Output
                 // inside the handler to get the last fetched page.
                 OnOutputChanged(EventArgs.Empty);
+                ret = true;
             }
             catch (Exception ex)
             {
@@ -123,8 +124,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                 MessageBox.Show(_windowHandle, ex.Message);
             }
 
-            // ret is never assigned after its initial value, so callers always get false.
-            // Completion is reported through OutputChanged, not through this return value.
+            // ret is true only when every step and the OutputChanged listeners have run.
             return ret;
         }
 
@@ -173,7 +173,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
             string location = "https://www.google.com/accounts/ServiceLoginAuth";
             string referrer = "https://www.google.com/accounts/ServiceLogin?hl=en_US&continue=http%3A%2F%2Fpicasaweb.google.com%2F&service=lh2&passive=true";
 
-            postData += "&Email=" + System.Web.HttpUtility.UrlEncode(user) + "&Passwd=" + System.Web.HttpUtility.UrlEncode(passwd) + "&null=Sign+in";
+            postData += "&null=Sign+in";
 
             Uri locationUri = new System.Uri(location);
 
@@ -193,7 +193,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
             string authToken = GetAuthToken(_output);
             postData = string.Format("Auth={0}", authToken);
 
-            location = string.Format("https://picasaweb.google.com/data/feed/api/user/janedoe?kind=album&access=private");
+            location = string.Format("https://picasaweb.google.com/data/feed/api/user/{0}?kind=album&access=private", Uri.EscapeDataString(user));
 
             locationUri = new System.Uri(location);
             XPathDocument doc = GetGFeed(locationUri, authToken);
@@ -395,14 +395,11 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 
         /// <summary>
         /// Sends one request carrying the current cookie store and returns the response body. Any
-        /// Set-Cookie values in the response are merged back into _cookies. On failure it returns
-        /// an empty string rather than throwing, because the exception text goes only into a local
-        /// variable.
+        /// Set-Cookie values in the response are merged back into _cookies. A failure throws, so
+        /// Connect stops and shows its message.
         /// </summary>
         private string MakeWebRequest(Uri location, string method, string referrer, string postData, bool allowAutoRedirect, string token)
         {
-            string _responseText = string.Empty;
-
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(location);
 
             byte[] data = new Byte[0];
@@ -453,11 +450,8 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 
             #region set UserAgent if to avoid captchas
 
-            // This value is set on the UserAgent property, so the literal "User-Agent: " prefix
-            // becomes part of the header text itself. The same holds for the "Accept: " prefix on
-            // the next line.
-            request.UserAgent = "User-Agent: Mozilla/5.0 (Windows; U; Windows NT 5.1; en-US; rv:1.7) Gecko/20040626 Firefox/0.8";
-            request.Accept = "Accept: application/x-shockwave-flash,text/xml,application/xml,application/xhtml+xml,text/html;q=0.9,text/plain;q=0.8,video/x-mng,image/png,image/jpeg,image/gif;q=0.2,*/*;q=0.1";
+            request.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 5.1; en-US; rv:1.7) Gecko/20040626 Firefox/0.8";
+            request.Accept = "application/x-shockwave-flash,text/xml,application/xml,application/xhtml+xml,text/html;q=0.9,text/plain;q=0.8,video/x-mng,image/png,image/jpeg,image/gif;q=0.2,*/*;q=0.1";
 
             #endregion
 
@@ -469,9 +463,9 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                     requestStream = request.GetRequestStream();
                     requestStream.Write(data, 0, data.Length);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    _responseText = ex.Message;
+                    throw;
                 }
                 finally
                 {
@@ -512,9 +506,9 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                 reader.Close();
                 stream.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                _responseText = ex.Message;
+                throw;
             }
             finally
             {
@@ -616,13 +610,13 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                         _output = reader.ReadToEnd();
 
 
-                        string url = "";
-                        if (response.StatusCode == HttpStatusCode.Found
-                            || response.StatusCode == HttpStatusCode.MovedPermanently
-                            || url != null)
+                        string url = response.Headers["Location"];
+                        if ((response.StatusCode == HttpStatusCode.Found
+                            || response.StatusCode == HttpStatusCode.MovedPermanently)
+                            && url != null)
                         {
                             referrer = location.AbsoluteUri;
-                            location = new Uri(url);
+                            location = new Uri(location, url);
                         }
                         else
                         {

@@ -192,9 +192,9 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			sb.Append("Content-Type: application/atom+xml; charset=utf8");
 			sb.Append("\r\n");
 			sb.Append("\r\n");
-			// The image name is inserted into the Atom XML without escaping, so a name holding
-			// markup characters would change the entry.
-			sb.Append(String.Format(IMAGE_UPLOAD, imageName));
+			// The image name is escaped for the Atom XML, so a name holding markup characters
+			// stays the entry's title.
+			sb.Append(String.Format(IMAGE_UPLOAD, System.Security.SecurityElement.Escape(imageName)));
 			sb.Append("\r\n");
 			sb.Append("\r\n");
 			sb.Append("--");
@@ -293,7 +293,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 				webRequest.Method = "GET";
 				webRequest.ContentType = "text/html";
 			}
-			webRequest.Proxy = null;
+			webRequest.Proxy = PluginHttpRequest.GetWriterProxy();
 			if (token != null)
 			{
 				webRequest.Headers["Authorization"] =string.Format(@"GoogleLogin auth={0}",token);

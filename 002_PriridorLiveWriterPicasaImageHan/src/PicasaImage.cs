@@ -27,8 +27,8 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 
 		private TextWrapping _wrapping = null;
 		private Margins _margins = null;
-		private const string CONST_IMAGE_HREF = @"<p><a href=""{0}"" atomicselection=""true""><img style=""border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px"" height=""{3}"" src=""{1}"" width=""{2}"" ></a></p>";
-		private const string CONST_IMAGE = @"<p><img style=""border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px"" height=""{2}"" src=""{0}"" width=""{1}"" ></p>";
+		private const string CONST_IMAGE_HREF = @"<p><a href=""{0}"" atomicselection=""true""><img style=""border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px"" height=""{3}"" src=""{1}"" width=""{2}"" {4}></a></p>";
+		private const string CONST_IMAGE = @"<p><img style=""border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px"" height=""{2}"" src=""{0}"" width=""{1}"" {3}></p>";
 		private const string TEXT_ALIGN = @"align=""{0}""";
 		#endregion
 		#region public properties
@@ -217,6 +217,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			_thumbnailUrl = string.Format(_urlFormat, previewResolution);
 			// The preview is downloaded so its real pixel size can go into the width and height
 			// attributes.
+			if (_image != null) _image.Dispose();
 			_image = GFeedParser.GetImage(_thumbnailUrl);
 			_previewResolution = previewResolution;
 			_linkResolution = linkResolution;
@@ -225,18 +226,18 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			// An explicit link URL wins; otherwise the link points to the same image at the link
 			// resolution.
 			string source = (linkUrl == null)?string.Format(_urlFormat, linkResolution):linkUrl;
-			// The computed alignment is not placed into the HTML, so wrapping does not affect this
-			// output.
-			return string.Format(CONST_IMAGE_HREF, source, _thumbnailUrl, _image.Width, _image.Height);
+			// The computed alignment goes into the img tag; inline adds nothing.
+			return string.Format(CONST_IMAGE_HREF, source, _thumbnailUrl, _image.Width, _image.Height, margin);
 		}
 
 		internal string GetFormattedImage(int previewResolution)
 		{
 			//Find out which style the image will be uploaded
 			_thumbnailUrl = string.Format(_urlFormat, previewResolution);
+			if (_image != null) _image.Dispose();
 			_image = GFeedParser.GetImage(_thumbnailUrl);
 			string margin = GetTextWrapping();
-			return string.Format(CONST_IMAGE, _thumbnailUrl, _image.Width, _image.Height);
+			return string.Format(CONST_IMAGE, _thumbnailUrl, _image.Width, _image.Height, margin);
 		}
 
 		/// <summary>
@@ -324,9 +325,9 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			pi.RedimFormat = this.RedimFormat;
 			pi.ThumbnailURL = this.ThumbnailURL;
 			pi.UrlFormat = this.UrlFormat;
-			// The bitmap is copied so the clone can be disposed apart; this throws if no image is
-			// loaded.
-			pi.ImageItem = new Bitmap(this.ImageItem);
+			// The bitmap is copied so the clone can be disposed apart; with no image loaded the
+			// clone has none either.
+			pi.ImageItem = (this.ImageItem == null) ? null : new Bitmap(this.ImageItem);
 			pi.ImageID = this.ImageID;
 			pi.Title = this.Title;
 			pi.Wrapping.Setting = this.Wrapping.Setting;

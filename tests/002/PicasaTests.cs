@@ -213,7 +213,7 @@ namespace Tests002
                 Done(dialog);
             });
             string trip = _server.BaseUrl + "picasa/ann/Trip/";
-            string html = "<a href=\"" + trip + "s400/a.jpg\" atomicselection=\"true\"><img style=\"border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px\" height=\"72\" src=\"" + trip + "s144/a.jpg\" width=\"144\" ></a>";
+            string html = "<a href=\"" + trip + "s400/a.jpg\" atomicselection=\"true\"><img style=\"border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px\" height=\"72\" src=\"" + trip + "s144/a.jpg\" width=\"144\" align=\"left\"></a>";
             Assert.Contains("<div style=\"float: left; margin: 5px 10px 0px 0px\"><p>" + html, Post);
             Assert.DoesNotContain("Picasa Content", Post);
             PicasaImage shown = (PicasaImage)Images.Controls.OfType<Button>().First().Tag;
@@ -253,7 +253,7 @@ namespace Tests002
                 Done(dialog);
             });
             Assert.True(slideshow);
-            Assert.Contains("<div style=\"float: right; margin: 0px 0px 0px 0px\"><p><img style=\"border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px\" height=\"400\" src=\"" + _server.BaseUrl + "picasa/ann/Trip/s400/b.jpg\" width=\"200\" ></p>", Post);
+            Assert.Contains("<div style=\"float: right; margin: 0px 0px 0px 0px\"><p><img style=\"border-right: 2px; border-top: 2px; border-left: 2px; border-bottom: 2px\" height=\"400\" src=\"" + _server.BaseUrl + "picasa/ann/Trip/s400/b.jpg\" width=\"200\" align=\"right\"></p>", Post);
             Assert.DoesNotContain("<embed", Post);
         }
 
@@ -276,6 +276,17 @@ namespace Tests002
             bag.Image = (string)typeof(PicasaImage).GetMethod("Serialize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(image, null);
             new PicasaImagePlugin().GeneratePublishHtml(content, new PublishingContext());
             Assert.Equal(Alignment.Right, content.Layout.Alignment);
+        }
+
+        [Fact]
+        public void CopiesAnImageThatHasNoPicture()
+        {
+            PicasaImage image = new PicasaImage { ImageID = 3, Title = "a.jpg", UrlFormat = "http://h/s{0}/a.jpg" };
+            image.Wrapping.Setting = PicasaImage.TextWrapping.CONST_RIGHT;
+            PicasaImage copy = (PicasaImage)image.Clone();
+            Assert.Null(copy.ImageItem);
+            Assert.Equal("a.jpg", copy.Title);
+            Assert.Equal(PicasaImage.TextWrapping.CONST_RIGHT, copy.Wrapping.Setting);
         }
 
         [Fact]
@@ -304,6 +315,41 @@ namespace Tests002
             ChooseAlbum("New one");
             Assert.Equal(new[] { "x.jpg", "y.jpg" }, Images.Controls.OfType<PictureBox>().Select(b => ((PicasaImage)b.Tag).Title));
             Assert.Equal(File.ReadAllBytes(files[0]), File.ReadAllBytes(Path.Combine(_root, "picasa", "ann", "New one", "x.jpg")));
+        }
+
+        [Fact]
+        public void UploadsAPictureWhoseNameHoldsAnAmpersand()
+        {
+            PicasaFeedConnector con = new PicasaFeedConnector();
+            Assert.True(con.Connect("ann", "secret"));
+            con.GetAlbums();
+            Uri trip = new Uri(_server.BaseUrl + "data/feed/api/user/ann/albumid/" + ((PicasaAlbum)con.Settings.Albums[0]).AlbumID);
+            string reply;
+            Assert.True(PicasaFeedConnector.MakeMultipartWebRequest(trip, File.ReadAllBytes(Path.Combine(_album, "a.jpg")), con.Settings.AuthToken, "Tom & Jerry.jpg", out reply), reply);
+            Assert.True(File.Exists(Path.Combine(_album, "Tom & Jerry.jpg")));
+        }
+
+        private class Proxy : IWebProxy
+        {
+            public readonly List<string> Asked = new List<string>();
+            public ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) { return destination; }
+            public bool IsBypassed(Uri host) { Asked.Add(host.AbsolutePath); return true; }
+        }
+
+        [Fact]
+        public void LogsInAndListsAlbumsThroughTheWritersProxy()
+        {
+            Proxy proxy = new Proxy();
+            PluginHttpRequest.WriterProxy = proxy;
+            try
+            {
+                Insert();
+                Login("ann", "secret");
+            }
+            finally { PluginHttpRequest.WriterProxy = null; }
+            Assert.Contains("/accounts/ClientLogin", proxy.Asked);
+            Assert.Contains("/data/feed/api/user/ann", proxy.Asked);
         }
 
         [Fact]
