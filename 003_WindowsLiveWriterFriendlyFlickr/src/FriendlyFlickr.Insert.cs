@@ -145,6 +145,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         }
                         catch
                         {
+                            // A failure after the stamp was stored (e.g. of the sizes request)
+                            // clears it again, so the next load fetches the details anew.
+                            ff_photo.PhotoInfo.lastupdate_raw = string.Empty;
                         }
                     }
                     if (download_exif)
@@ -480,9 +483,10 @@ namespace WindowsLiveWriter.Friendly.Flickr
 
         /// <summary>
         /// Runs on a worker thread. Results go back through ReportProgress with percentage 0 and
-        /// the action as the state. e.Result is set only when no exception occurred, and any
-        /// exception is swallowed. In single-request branches the result is still reported after
-        /// cancellation is flagged.
+        /// the action as the state. e.Result is the action when no exception occurred; after an
+        /// exception it is a new action of the same state with the exception as its Result, for
+        /// the completed handler to show. In single-request branches the result is still reported
+        /// after cancellation is flagged.
         /// </summary>
         private void backgroundAction_DoWork(object sender, DoWorkEventArgs e)
         {
@@ -539,6 +543,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         }
                         catch
                         {
+                            // Not deleted online, so the photo is not reported as deleted.
+                            continue;
                         }
 
                         if (worker.CancellationPending)
@@ -894,7 +900,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 }
                 else if (action.BackgroundState == BackgroundState.DownloadImage)
                 {
-                    this.myIsDownloadImageing += 1;
+                    System.Threading.Interlocked.Increment(ref this.myIsDownloadImageing);
                     FFPhoto ff_photo = (FFPhoto)action.UserData;
 
                     if (ff_photo != null)
@@ -959,8 +965,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 }
                 e.Result = action;
             }
-            catch 
+            catch (Exception ex)
             {
+                e.Result = new BackgroundAction(((BackgroundAction)e.Argument).BackgroundState, null) { Result = ex };
             }
         }
     }

@@ -30,12 +30,14 @@ namespace WindowsLiveWriter.Friendly.Flickr
             }
 
             // Paging state is reset before any validation, so the previous/next buttons always
-            // start from page 1 of the new search.
+            // start from page 1 of the new search. They go off with it, as they need the saved
+            // search, even when a check below returns early.
             mySearchHashCode = 0;
             mySearchUserData = null;
             mySearchPage = 1;
             mySearchTotalCount = 0;
             mySearchTotalPage = 0;
+            button4.Enabled = button5.Enabled = false;
             
             // The grids are cleared before the input checks below. A search that returns early for
             // empty text still leaves the results empty.
@@ -173,8 +175,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     CreateBackgroundAction(BackgroundState.SearchPhoto, FlickrSearchOptions);
                 }
             }
-            // These buttons are disabled only after a search is queued. The early returns above
-            // leave them in their previous state.
+            // The search button is disabled only after a search is queued. The early returns above
+            // leave it in its previous state.
             button2.Enabled = false;
             button4.Enabled = false;
             button5.Enabled = false;
@@ -963,7 +965,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 }
                 else if (checkBox8.Checked)
                 {
-                    html = String.Format("<p>#{0}<BR>{1}</p>\r\n", title, html);
+                    html = String.Format("<p>{0}<BR>{1}</p>\r\n", title, html);
                 }
                 else
                 {

@@ -151,6 +151,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
               result = result.Replace(tagList[i], ff_photo.PhotoInfo.Altitude);
           }
         }
+        else
+          for (int i = 0; i < exifList.Length; i++)
+            result = result.Replace(tagList[i], "");
       }
       catch
       {
@@ -303,6 +306,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 result = result.Replace(tagList[i], ff_photo.PhotoInfo.Altitude);
             }
           }
+          else
+            for (int i = 0; i < exifList.Length; i++)
+              result = result.Replace(tagList[i], "");
         }
         catch
         {
@@ -316,11 +322,16 @@ namespace WindowsLiveWriter.Friendly.Flickr
         #region local photo
         result = layoutString;
         result = result.Replace("{image}", new FileInfo(ff_photo.PhotoParameter.FileName).Name);
+        foreach (string sized in new string[] { "{image_st}", "{image_t}", "{image_s}", "{image_m}", "{image_l}", "{image_o}" })
+          result = result.Replace(sized, new FileInfo(ff_photo.PhotoParameter.FileName).Name);
         result = result.Replace("{title}", ff_photo.PhotoParameter.Title);
         result = result.Replace("{descript}", ff_photo.PhotoParameter.Descript);
         result = result.Replace("{username}", "");
 
         result = result.Replace("{tags}", "");
+        result = result.Replace("{sets}", "");
+        for (int i = 1; i <= FriendlyFlickrInsertFrm.SearchSummaryListCount; i++)
+          result = result.Replace("{tag" + i.ToString() + "}", "").Replace("{set" + i.ToString() + "}", "");
         result = result.Replace("{url}", "");
         result = result.Replace("{taken_date}", string.Format("{0} {1}", ff_photo.PhotoParameter.ExifTime.ToShortDateString(), ff_photo.PhotoParameter.ExifTime.ToShortTimeString()));
         result = result.Replace("{post_date}", "");
@@ -395,7 +406,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
           result = string.Format("#{0}\r\n[url={1}][img]{2}[/img][/url]\r\n\r\n",
               index, ff_photo.Photo.WebUrl, whichImageUrl);
         else if (checkBox9.Checked)
-          result = string.Format("#{0}\r\n[url={1}][img]{2}[/img][/url]\r\n\r\n",
+          result = string.Format("{0}\r\n[url={1}][img]{2}[/img][/url]\r\n\r\n",
               ff_photo.Photo.Title, ff_photo.Photo.WebUrl, whichImageUrl);
         else
           result = string.Format("[url={0}][img]{1}[/img][/url]\r\n\r\n",
@@ -410,7 +421,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
           result = string.Format("#{0}\r\n[img]{1}[/img]\r\n\r\n",
               index, whichImageUrl);
         else if (checkBox9.Checked)
-          result = string.Format("#{0}\r\n[img]{1}[/img]\r\n\r\n",
+          result = string.Format("{0}\r\n[img]{1}[/img]\r\n\r\n",
               ff_photo.Photo.Title, whichImageUrl);
         else
           result = string.Format("[img]{0}[/img]\r\n\r\n",
@@ -463,8 +474,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
         else
           return GetDefaultHtml(browerPhotoFrm.FFPhoto, size);
       }
-      catch
+      catch (Exception ex)
       {
+        MessageBox.Show(this, ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
         return "";
       }
     }
@@ -481,8 +493,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
         else
           return GetDefaultHtml(ff_photo, size);
       }
-      catch
+      catch (Exception ex)
       {
+        MessageBox.Show(this, ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
         return "";
       }
     }
@@ -561,6 +574,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
     {
       mySearchUserData = null;
       mySearchHashCode = 0;
+      button4.Enabled = button5.Enabled = false;
       toolStripProgressBar1.Maximum = 0;
       toolStripProgressBar1.Minimum = 0;
       toolStripProgressBar1.Value = 0;

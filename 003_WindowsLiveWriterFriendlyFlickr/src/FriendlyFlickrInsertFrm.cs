@@ -39,7 +39,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
         /// Runs when a worker ends. For the queued kinds (contact images, set images, thumbnails,
         /// picture downloads) it starts the next item, so each queue is drained a few items at a
         /// time rather than all at once. It also clears the search flag and restores the cursor
-        /// when nothing is pending.
+        /// when nothing is pending. A worker that failed is shown with its error first and then
+        /// handled like one that succeeded.
         /// </summary>
         void backgroundAction_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -49,6 +50,11 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 
                 BackgroundAction action = (BackgroundAction)e.Result;
+                // The update check is optional, so its failure (e.g. when offline) is not shown.
+                if (action.Result is Exception && action.BackgroundState != BackgroundState.CheckVersion)
+                {
+                    MessageBox.Show(this, ((Exception)action.Result).Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
                 if (action.BackgroundState == BackgroundState.DeletePicture)
                 {
                     MessageBox.Show(this, Resource.GetString("Resource_011"), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -112,7 +118,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 {
                     // Guarded so the pending-thumbnail counter never goes below zero, because the
                     // cursor reset below tests it for exactly 0.
-                    if (myIsDownloadImageing > 0) myIsDownloadImageing--;
+                    if (myIsDownloadImageing > 0) System.Threading.Interlocked.Decrement(ref myIsDownloadImageing);
 
                     if (myFlickrPhotoFrms.Count == 0 && !myIsSearching)
                     {
@@ -179,8 +185,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
             }
         }
         /// <summary>
-        /// Receives each worker's result through e.UserState and updates the controls with it. Like
-        /// the completed handler, it ignores any exception thrown while doing so.
+        /// Receives each worker's result through e.UserState and updates the controls with it. An
+        /// exception thrown while doing so is shown to the user.
         /// </summary>
         void backgroundAction_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
@@ -580,8 +586,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 }
                 
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(this, ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         #endregion
@@ -803,6 +810,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     PerpareHtmlString((PhotoSizeType)comboBox3.SelectedIndex);
                     PreviewFrm frm = new PreviewFrm(Resource.GetString("Resource_014"), GetHtmlString());
                     frm.ShowDialog();
+                    frm.Dispose();
                 }
                 else
                 {

@@ -232,6 +232,23 @@ namespace Tests003
         }
 
         [Fact]
+        public void SetSearch_ForASetDeletedSinceItWasListed_ShowsTheErrorAndEndsTheSearch()
+        {
+            Open(true);
+            Contacts(0);
+            R(4).Checked = true;
+            Idle();
+            Assert.Equal("5001", Co(1).Items.Cast<PhotoSetInfo>().First().Set.PhotosetId);
+            var s = TestStore.Load(store);
+            s.Root.Element("sets").Elements("set").First(e => (string)e.Attribute("id") == "5001").Remove();
+            s.Save(Path.Combine(store, "store.xml"));
+            Click(2);
+            Assert.Equal("Photoset not found", seen.Single());
+            Assert.Equal(Cursors.Default, form.Cursor);
+            Assert.Empty(F<List<BackgroundWorker>>("myBackgroundActionList"));
+        }
+
+        [Fact]
         public void Favorites_AndContactsNewPhotos()
         {
             Open(true);
@@ -274,6 +291,27 @@ namespace Tests003
             Co(6).SelectedIndex = (int)SortType.DatePostedDesc;
             Idle();
             Assert.Equal(new[] { "1001", "1004" }, Ids());
+        }
+
+        [Fact]
+        public void PageButtons_GoOff_WhenASearchStopsEarly_OrTheUserSignsIn()
+        {
+            Open(false);
+            FlickrNet.Flickr f = new FlickrNet.Flickr(FriendlyFlickr.FlickrApiKeys, FriendlyFlickr.FlickrSharedSecret, TestStore.Token);
+            foreach (string jpg in Enumerable.Repeat(Directory.GetFiles(store, "1002_*_t.jpg").First(), 11))
+                f.UploadPicture(jpg, "bulk", "", "bulk", true, false, false);
+            Co(4).SelectedItem = "10";
+            TagSearch("bulk");
+            Assert.True(B(5).Enabled);
+            // An empty tag text ends the search before it is sent, and clears the one shown.
+            T(3).Text = "";
+            Call("textBox3_KeyUp", T(3), new KeyEventArgs(Keys.Return));
+            Assert.False(B(4).Enabled || B(5).Enabled);
+
+            TagSearch("bulk");
+            Link("linkLabel1");
+            Idle();
+            Assert.False(B(4).Enabled || B(5).Enabled);
         }
 
         [Fact]
@@ -546,7 +584,7 @@ namespace Tests003
             N(4).Value = 300;
             Cb(1).Checked = Cb(8).Checked = true;
             Cb(10).Checked = false;
-            Assert.Equal("<p>#A &amp; B<BR><a title='A &amp; B' href='http://photos.example/7' ><img src='u'  align='right'   class='pic'  hspace='0' vspace='0' border='2' alt='A &amp; B'  width='300'  /></a></p>\r\n", Html(Fixed(null)));
+            Assert.Equal("<p>A &amp; B<BR><a title='A &amp; B' href='http://photos.example/7' ><img src='u'  align='right'   class='pic'  hspace='0' vspace='0' border='2' alt='A &amp; B'  width='300'  /></a></p>\r\n", Html(Fixed(null)));
 
             // The template: tags and sets come from the cached details, or the list's tags without them.
             Cb(3).Checked = true;
