@@ -282,7 +282,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
         }
 
         /// <summary>
-        /// Disposes the cached size images.
+        /// Disposes the cached size images and the panel background.
         /// </summary>
         private void Close()
         {
@@ -293,15 +293,22 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     image.Dispose();
                 }
             }
+
+            if (myGraphicsBitmap != null)
+            {
+                myGraphicsBitmap.Dispose();
+            }
         }
 
         private void button2_Click(object sender, EventArgs e)
         {
             // Empties the tab before removing it from the tab control, then frees the cached
-            // images.
+            // images, the tab and this control.
             myTabPage.Controls.Clear();
             myTabControl.Controls.Remove(myTabPage);
             Close();
+            myTabPage.Dispose();
+            Dispose();
         }
 
         private void pictureBox1_MouseHover(object sender, EventArgs e)
@@ -417,10 +424,13 @@ namespace WindowsLiveWriter.Friendly.Flickr
                             // With the White BackColor set in the designer this is 230,230,230.
                             // Every channel must be at least 25 or FromArgb throws, and the catch
                             // below ends the drawing.
-                            g.FillRectangle(new SolidBrush(Color.FromArgb(
+                            using (SolidBrush brush = new SolidBrush(Color.FromArgb(
                                 this.BackColor.R - 25,
                                 this.BackColor.G - 25,
-                                this.BackColor.B - 25)), r);
+                                this.BackColor.B - 25)))
+                            {
+                                g.FillRectangle(brush, r);
+                            }
                         }
 
                         if (myPictureFrame)
@@ -430,20 +440,36 @@ namespace WindowsLiveWriter.Friendly.Flickr
                             // A white ring sits right around the image, with a gray ring one pixel
                             // further out.
                             r.Inflate(1, 1);
-                            g.DrawRectangle(new Pen(Color.White, 1), r);
+                            using (Pen white = new Pen(Color.White, 1))
+                            {
+                                g.DrawRectangle(white, r);
+                            }
                             r.Inflate(1, 1);
-                            g.DrawRectangle(new Pen(Color.Gray, 1), r);
+                            using (Pen gray = new Pen(Color.Gray, 1))
+                            {
+                                g.DrawRectangle(gray, r);
+                            }
                         }
                     }
 
                     if (myFrame)
                     {
-                        PhotoFrm.DrawRoundRectange(g, new Pen(Color.LightGray, 1),
-                            new Rectangle(panel1.Left, panel1.Top, panel1.Width - 1, panel1.Height - 1), 5);
+                        using (Pen lightGray = new Pen(Color.LightGray, 1))
+                        {
+                            PhotoFrm.DrawRoundRectange(g, lightGray,
+                                new Rectangle(panel1.Left, panel1.Top, panel1.Width - 1, panel1.Height - 1), 5);
+                        }
                     }
                 }
                 catch
                 {
+                }
+                finally
+                {
+                    if (g != null)
+                    {
+                        g.Dispose();
+                    }
                 }
             }
         }
@@ -522,9 +548,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         SetLocation();
                         PrePaint();
                         panel1.Invalidate();
+                        button1.Enabled = true;
                     }
 
-                    button1.Enabled = true;
                     saveAsToolStripMenuItem.Enabled = true;
                     copyImageURLToClipboardToolStripMenuItem.Enabled = true;
                 }
@@ -638,6 +664,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     string url = ax.Invoke(this, (PhotoSizeType)comboBox1.SelectedIndex);
 
                     pictureBox1.DoDragDrop(url, DragDropEffects.Copy | DragDropEffects.Move);
+                    // The drag loop takes the button's release, so MouseUp does not clear the flag.
+                    myCanDragDrop = false;
                 }
             }
         }
@@ -756,8 +784,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
 
         private void browerThisPhotoToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Opens the photo's web page through the shell's default handler.
-            Process.Start(myFFPhoto.PhotoInfo.WebUrl);
+            // Opens the photo's web page through the shell's default handler; without the details,
+            // the list's address.
+            Process.Start(myFFPhoto.PhotoInfo != null ? myFFPhoto.PhotoInfo.WebUrl : myFFPhoto.Photo.WebUrl);
         }
 
         /// <summary>

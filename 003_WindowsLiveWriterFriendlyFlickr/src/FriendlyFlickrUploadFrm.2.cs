@@ -370,7 +370,11 @@ namespace WindowsLiveWriter.Friendly.Flickr
 				float x = (this.相片集FLP.Height - size.Height) / 2;
 				float y = (this.相片集FLP.Width - size.Width) / 2;
 
-				e.Graphics.DrawString(strText, f, new SolidBrush(Color.LightGray), new PointF(y, x));
+				using (SolidBrush brush = new SolidBrush(Color.LightGray))
+				{
+					e.Graphics.DrawString(strText, f, brush, new PointF(y, x));
+				}
+				f.Dispose();
 			}
 		}
 
@@ -385,7 +389,11 @@ namespace WindowsLiveWriter.Friendly.Flickr
 				float x = (this.群組FLP.Height - size.Height) / 2;
 				float y = (this.群組FLP.Width - size.Width) / 2;
 
-				e.Graphics.DrawString(strText, f, new SolidBrush(Color.LightGray), new PointF(y, x));
+				using (SolidBrush brush = new SolidBrush(Color.LightGray))
+				{
+					e.Graphics.DrawString(strText, f, brush, new PointF(y, x));
+				}
+				f.Dispose();
 			}
 		}
 

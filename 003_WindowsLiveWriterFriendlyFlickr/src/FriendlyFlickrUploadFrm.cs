@@ -56,28 +56,22 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     radioButton5.Enabled = true;
                     // Exact float comparison: the EXIF option is preselected only when the current
                     // location is still exactly the EXIF one.
-                    if (Parameter.ExifGps.Latitude == Parameter.Latitude &&
-                        Parameter.ExifGps.Longitude == Parameter.Longitude)
-                    {
-                        radioButton5.Checked = true;
-                    }
+                    radioButton5.Checked = Parameter.ExifGps.Latitude == Parameter.Latitude &&
+                        Parameter.ExifGps.Longitude == Parameter.Longitude;
                 }
                 else
                 {
-                    radioButton5.Enabled = false;
+                    radioButton5.Enabled = radioButton5.Checked = false;
                 }
                 if (Parameter.GpxGps.Latitude != 0f && Parameter.GpxGps.Longitude != 0f)
                 {
                     radioButton6.Enabled = true;
-                    if (Parameter.GpxGps.Latitude == Parameter.Latitude &&
-                        Parameter.GpxGps.Longitude == Parameter.Longitude)
-                    {
-                        radioButton6.Checked = true;
-                    }
+                    radioButton6.Checked = Parameter.GpxGps.Latitude == Parameter.Latitude &&
+                        Parameter.GpxGps.Longitude == Parameter.Longitude;
                 }
                 else
                 {
-                    radioButton6.Enabled = false;
+                    radioButton6.Enabled = radioButton6.Checked = false;
                 }
                 標題TB.Text = Parameter.Title;
                 // The multi-line TextBox needs CRLF line breaks. Turning "\n" into "\r\n" makes an
@@ -232,10 +226,10 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         {
                             pm.Sets.Add(sId);
                         }
-                        continue;
                     }
-                    // Each photo is compared only with the first. Since equality chains, a field
-                    // stays checked only when every photo has the same value.
+                    // Each photo, the first included, is compared only with the first. Since
+                    // equality chains, a field stays checked only when every photo has the same
+                    // value.
                     if (pm.Title != np.Title && 標題CB.Checked)
                     {
                         標題CB.Checked = false;
@@ -389,7 +383,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 {
                     textBox4.Text = pm.Latitude != 0f ? pm.Latitude.ToString() : "";
                     textBox5.Text = pm.Longitude != 0f ? pm.Longitude.ToString() : "";
-                    radioButton5.Enabled = radioButton6.Enabled = true;
+                    radioButton5.Enabled = isExif;
+                    radioButton6.Enabled = isGpx;
                 }
                 else
                 {
@@ -509,6 +504,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 string url = fr.AuthCalcUrl(frob, AuthLevel.Delete);
                 AuthWeb aw = new AuthWeb(url);
                 aw.ShowDialog(this);
+                aw.Dispose();
                 try
                 {
                     // The token is requested however the dialog was closed. If the user did not
@@ -640,6 +636,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 string url = fr.AuthCalcUrl(frob, AuthLevel.Delete);
                 AuthWeb aw = new AuthWeb(url);
                 aw.ShowDialog(this);
+                aw.Dispose();
                 try
                 {
                     FlickrNet.Auth auth = fr.AuthGetToken(frob);

@@ -141,6 +141,14 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 標籤LV.Items.RemoveAt(e.Item);
                 e.CancelEdit = true;
+                if (標籤CB.Checked)
+                {
+                    foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
+                    {
+                        ffp.PhotoParameter.Tag = ToTag();
+                        ffp.PhotoFrm.SetToolTip();
+                    }
+                }
             }
             else
             {

@@ -91,11 +91,17 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 // Width and Height are reduced by one so the right and bottom edges of the rounded
                 // frame stay inside the client area.
-                TelnofenGraphics.FillRoundRectange(e.Graphics, new SolidBrush(Color.LightGray), new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                using (SolidBrush brush = new SolidBrush(Color.LightGray))
+                {
+                    TelnofenGraphics.FillRoundRectange(e.Graphics, brush, new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                }
             }
             else
             {
-                TelnofenGraphics.DrawRoundRectange(e.Graphics, new Pen(Color.LightGray), new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                using (Pen pen = new Pen(Color.LightGray))
+                {
+                    TelnofenGraphics.DrawRoundRectange(e.Graphics, pen, new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                }
             }
         }
 

@@ -657,5 +657,41 @@ namespace Tests003
             Co(5).SelectedIndex = 1;
             Assert.Equal("Resource_029+", summary());
         }
+
+        [Fact]
+        public void OpenInTab_SaveWaitsUntilTheChosenSizeHasLoaded()
+        {
+            Open(false);
+            TagSearch("sunset");
+            Menu(Items()[0], "Open in a tab");
+            BrowerPhotoFrm view = (BrowerPhotoFrm)F<TabControl>("tabControl1").SelectedTab.Controls[0];
+            ComboBox sizes = (ComboBox)All(view).First(c => c.Name == "comboBox1");
+            Button save = (Button)All(view).First(c => c.Name == "button1");
+            Pump(() => sizes.Enabled);
+            sizes.SelectedIndex = 3;
+            Assert.False(save.Enabled);
+            Pump(() => sizes.Enabled);
+            Assert.True(save.Enabled);
+            Assert.Equal(400, ((PictureBox)All(view).First(c => c.Name == "pictureBox1")).Image.Width);
+        }
+
+        [Fact]
+        public void OpenInTab_ThePhotoPageOfAPhotoWithoutItsDetails_OpensItsWebAddress()
+        {
+            Open(false);
+            TagSearch("sunset");
+            // The shell opens the address it is given: here the photo's address is a script that
+            // notes it was opened.
+            string page = Path.Combine(temp, "page"), opened = Path.Combine(temp, "opened");
+            File.WriteAllText(page, "#!/bin/sh\ntouch '" + opened + "'\n");
+            Process.Start("chmod", "+x '" + page + "'").WaitForExit();
+            Photo listed = Items()[0].Photo;
+            FFPhoto photo = new FFPhoto(new Photo { PhotoId = listed.PhotoId, Secret = listed.Secret, Title = listed.Title, WebUrl = page, SmallUrl = listed.SmallUrl });
+            Call("photo_BrowerPictureEvent", photo);
+            BrowerPhotoFrm view = (BrowerPhotoFrm)F<TabControl>("tabControl1").SelectedTab.Controls[0];
+            PictureBox picture = (PictureBox)All(view).First(c => c.Name == "pictureBox1");
+            picture.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().First(i => i.Text == "Open the photo page").PerformClick();
+            Pump(() => File.Exists(opened));
+        }
     }
 }

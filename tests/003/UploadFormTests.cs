@@ -223,6 +223,22 @@ namespace Tests003
             Assert.Equal(new[] { 48.85f, 2.35f }, new[] { p.Latitude, p.Longitude });
         }
 
+        [Fact]
+        public void ManyPhotosAtOnePlace_OfferOnlyThePositionSourcesTheyHave()
+        {
+            Open();
+            Drop(Jpeg("a.jpg", DateTime.Now), Jpeg("b.jpg", DateTime.Now), Jpeg("c.jpg", DateTime.Now, 10, 20));
+            PhotoParameter[] ps = Flow().GetItems().Select(f => f.PhotoParameter).ToArray();
+            ps[0].Latitude = ps[1].Latitude = 10f;
+            ps[0].Longitude = ps[1].Longitude = 20f;
+            RadioButton exif = Get<RadioButton>("radioButton5"), gpx = Get<RadioButton>("radioButton6");
+            Select(0, 1);
+            Assert.True(Get<CheckBox>("checkBox4").Checked);
+            Assert.False(exif.Enabled || gpx.Enabled);
+            Select(0, 2);
+            Assert.True(exif.Enabled && !gpx.Enabled);
+        }
+
         // ---- the rules the jobs rest on ----
 
         [Fact]
@@ -240,6 +256,8 @@ namespace Tests003
             tags.Items[0].Selected = true;
             Call("listView1_KeyUp", tags, new KeyEventArgs(Keys.Delete));
             Assert.Equal("sky", p.Tag);
+            Call("listView1_AfterLabelEdit", tags, new LabelEditEventArgs(0, ""));
+            Assert.Equal("", p.Tag);
         }
 
         [Fact]
