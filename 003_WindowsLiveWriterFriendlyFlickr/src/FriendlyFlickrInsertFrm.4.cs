@@ -52,6 +52,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 // dialog.
                 var authWeb = new AuthWeb(url);
                 authWeb.ShowDialog(this);
+                authWeb.Dispose();
 
                 try
                 {
@@ -108,6 +109,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 var authWeb = new AuthWeb(url);
                 authWeb.ShowDialog(this);
+                authWeb.Dispose();
 
                 try
                 {

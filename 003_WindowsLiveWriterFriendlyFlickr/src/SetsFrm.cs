@@ -62,11 +62,17 @@ namespace WindowsLiveWriter.Friendly.Flickr
             e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
             if (this.mySelected)
             {
-                TelnofenGraphics.FillRoundRectange(e.Graphics, new SolidBrush(Color.LightGray), new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                using (SolidBrush brush = new SolidBrush(Color.LightGray))
+                {
+                    TelnofenGraphics.FillRoundRectange(e.Graphics, brush, new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                }
             }
             else
             {
-                TelnofenGraphics.DrawRoundRectange(e.Graphics, new Pen(Color.LightGray), new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                using (Pen pen = new Pen(Color.LightGray))
+                {
+                    TelnofenGraphics.DrawRoundRectange(e.Graphics, pen, new Rectangle(0, 0, this.Width - 1, this.Height - 1), 5);
+                }
             }
         }
 
