@@ -463,10 +463,6 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                     requestStream = request.GetRequestStream();
                     requestStream.Write(data, 0, data.Length);
                 }
-                catch (Exception)
-                {
-                    throw;
-                }
                 finally
                 {
                     if (requestStream != null)
@@ -506,10 +502,6 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                 reader.Close();
                 stream.Close();
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 if (response != null)
@@ -522,8 +514,8 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 
 
         /// <summary>
-        /// Unlike MakeWebRequest, this sends no cookies and does not catch exceptions. Network or
-        /// XML parse errors reach Connect's handler.
+        /// Unlike MakeWebRequest, this sends no cookies. Like it, it catches no exceptions: network
+        /// or XML parse errors reach Connect's handler.
         /// </summary>
         private XPathDocument GetGFeed(Uri location, string token)
         {
