@@ -13,7 +13,7 @@ using Telnofen.Tools;
 using WindowsLiveWriter.Friendly.Flickr;
 using Xunit;
 
-namespace Tests003
+namespace Tests.Flickr
 {
     /// <summary>The upload form as the Insert form opens it, against a test store and pictures made here.</summary>
     [Collection("FlickrStore")]

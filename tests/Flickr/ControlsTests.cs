@@ -12,7 +12,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using WindowsLiveWriter.Friendly.Flickr;
 using Xunit;
 
-namespace Tests003
+namespace Tests.Flickr
 {
     /// <summary>Rules carried by the custom controls of the Flickr forms.</summary>
     [Collection("FlickrStore")]

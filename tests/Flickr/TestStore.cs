@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using System.Xml.XPath;
 
-namespace Tests003
+namespace Tests.Flickr
 {
     /// <summary>
     /// The store holds the account demo_user (10001@N01, photos 1001-1003, sets 5001-5002) and anna_walks

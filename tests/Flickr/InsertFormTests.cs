@@ -12,7 +12,7 @@ using WindowsLiveWriter.Friendly.Flickr;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
 
-namespace Tests003
+namespace Tests.Flickr
 {
     /// <summary>
     /// The Insert form's jobs, each driven through its controls and handlers against a fresh store, then the

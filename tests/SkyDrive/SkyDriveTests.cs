@@ -10,7 +10,7 @@ using LWSkyDriveAttachment;
 using StandInWeb;
 using Xunit;
 
-namespace Tests001
+namespace Tests.SkyDrive
 {
     public class SkyDriveTests : IDisposable
     {

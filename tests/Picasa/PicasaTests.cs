@@ -17,7 +17,7 @@ using WindowsLive.Writer.Api;
 using WriterHost;
 using Xunit;
 
-namespace Tests002
+namespace Tests.Picasa
 {
     public class PicasaTests : IDisposable
     {

@@ -9,7 +9,7 @@ using FlickrNet;
 using WindowsLiveWriter.Friendly.Flickr;
 using Xunit;
 
-namespace Tests003
+namespace Tests.Flickr
 {
     /// <summary>The plug-in's start, the photo details cache, GPX tracks and GPS conversions.</summary>
     public class CoreTests
