@@ -222,12 +222,12 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			_previewResolution = previewResolution;
 			_linkResolution = linkResolution;
 			_linkUrl = linkUrl;
-			string margin = GetTextWrapping();
+			string alignment = GetTextWrapping();
 			// An explicit link URL wins; otherwise the link points to the same image at the link
 			// resolution.
 			string source = (linkUrl == null)?string.Format(_urlFormat, linkResolution):linkUrl;
 			// The computed alignment goes into the img tag; inline adds nothing.
-			return string.Format(CONST_IMAGE_HREF, source, _thumbnailUrl, _image.Width, _image.Height, margin);
+			return string.Format(CONST_IMAGE_HREF, source, _thumbnailUrl, _image.Width, _image.Height, alignment);
 		}
 
 		internal string GetFormattedImage(int previewResolution)
@@ -236,8 +236,8 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			_thumbnailUrl = string.Format(_urlFormat, previewResolution);
 			if (_image != null) _image.Dispose();
 			_image = GFeedParser.GetImage(_thumbnailUrl);
-			string margin = GetTextWrapping();
-			return string.Format(CONST_IMAGE, _thumbnailUrl, _image.Width, _image.Height, margin);
+			string alignment = GetTextWrapping();
+			return string.Format(CONST_IMAGE, _thumbnailUrl, _image.Width, _image.Height, alignment);
 		}
 
 		/// <summary>
