@@ -302,10 +302,10 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 		internal static PicasaImage Deserialize(string xml)
 		{
 			XmlSerializer serializer = new XmlSerializer(typeof(PicasaImage));
-			object obj = (PicasaImage)serializer.Deserialize(new StringReader(xml));
-			if (obj == null)
+			PicasaImage image = (PicasaImage)serializer.Deserialize(new StringReader(xml));
+			if (image == null)
 				return null;
-			return (PicasaImage)obj;
+			return image;
 		}
 		#endregion
 
