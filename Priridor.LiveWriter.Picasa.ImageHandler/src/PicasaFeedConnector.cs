@@ -46,12 +46,12 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 		{
 			string authPostData = String.Format(LOGIN_POST_DATA, HttpUtility.UrlEncode(user), HttpUtility.UrlEncode(pwd));
 			string authLocation = ServiceUrl(CLIENT_LOGIN_URL);
-			Uri authMethod = new Uri(authLocation);
+			Uri authUri = new Uri(authLocation);
 			string authContent = null;
 			// The login reply body is returned in authContent; on failure it holds an error text
 			// that is shown to the user instead.
-			bool response = MakeWebRequest(authMethod, "POST", authPostData, null,false, out authContent);
-			if (!response)
+			bool success = MakeWebRequest(authUri, "POST", authPostData, null,false, out authContent);
+			if (!success)
 			{
 				MessageBox.Show(_windowHandle, authContent);
 				return false;
@@ -167,7 +167,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			return MakeWebRequest(location,method,postData,token,false,out content);
 		}
 
-		public static bool MakeMultipartWebRequest(Uri location, byte[] multipart, string token, string imageName, out string content)
+		public static bool MakeMultipartWebRequest(Uri location, byte[] imageData, string token, string imageName, out string content)
 		{
 			content = null;
 			bool success = true;
@@ -179,13 +179,13 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			httpRequest.KeepAlive = false;
 			// This string is the multipart boundary, not a line break; it must match the boundary
 			// named in ContentType and must not occur inside the image bytes.
-			string crlf = "END_OF_PART";
+			string boundary = "END_OF_PART";
 			httpRequest.Headers["Authorization"] = string.Format(@"GoogleLogin auth={0}",token);
 			StringBuilder sb = new StringBuilder();
 			sb.Append("Media multipart posting");
 			sb.Append("\r\n");
 			sb.Append("--");
-			sb.Append(crlf);
+			sb.Append(boundary);
 			sb.Append("\r\n");
 			sb.Append("Content-Disposition: related; name=\"atom+xml\"");
 			sb.Append("\r\n");
@@ -198,7 +198,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			sb.Append("\r\n");
 			sb.Append("\r\n");
 			sb.Append("--");
-			sb.Append(crlf);
+			sb.Append(boundary);
 			sb.Append("\r\n");
 			sb.Append("Content-Disposition: related; name=\"image/jpeg\"");
 			sb.Append("\r\n");
@@ -209,22 +209,22 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 			// The metadata is measured as UTF-8 bytes, so a non-ASCII image name changes the
 			// length compared with the character count.
 			byte[] bmeta = Encoding.UTF8.GetBytes(meta);
-			byte[] bcrlf = System.Text.Encoding.ASCII.GetBytes("\r\n--"+crlf+"--\r\n");
+			byte[] bclosing = System.Text.Encoding.ASCII.GetBytes("\r\n--"+boundary+"--\r\n");
 			// The request body is the metadata part, then the caller's image bytes, then the
 			// closing boundary; ContentLength must equal their summed byte counts or the write
 			// fails.
-			long length = bmeta.Length + multipart.Length + bcrlf.Length;
+			long length = bmeta.Length + imageData.Length + bclosing.Length;
 
 			// set the http content type & length
 			httpRequest.ContentLength = length;
-			httpRequest.ContentType= "multipart/related; boundary=\""+crlf+"\";";
+			httpRequest.ContentType= "multipart/related; boundary=\""+boundary+"\";";
 			httpRequest.Headers.Add("MIME-Version", "1.0");
 			// send the image and xml to the service provider
 			using(Stream stream = httpRequest.GetRequestStream())
 			{
 				stream.Write(bmeta, 0, bmeta.Length);
-				stream.Write(multipart, 0, multipart.Length);
-				stream.Write(bcrlf, 0, bcrlf.Length);
+				stream.Write(imageData, 0, imageData.Length);
+				stream.Write(bclosing, 0, bclosing.Length);
 			}
 
 			StringBuilder sResult = new StringBuilder();
