@@ -220,8 +220,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
             using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 _output = reader.ReadToEnd();
 
-            string filteredOutput = FilterOutput(_output, @ESCAPED_HIDDEN_REGEX, FilterStyle.KeyValue);
-            return filteredOutput;
+            return FilterOutput(_output, ESCAPED_HIDDEN_REGEX, FilterStyle.KeyValue);
         }
 
         #endregion
@@ -237,29 +236,28 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
         private CookieCollection FilterCookies(LoginStep step)
         {
             CookieCollection return_value = new CookieCollection();
-            string[] mCookies1 = null;
+            string[] mCookies = null;
             if (step == LoginStep.Authorization)
             {
-                mCookies1 = new string[] 
+                mCookies = new string[] 
 				{
 					"PREF", "rememberme", "_uploader", "_rtok", "SID"
 				};
             }
             else if (step == LoginStep.CheckCookie)
             {
-                mCookies1 = new string[] 
+                mCookies = new string[] 
 				{
 					"GoogleAccountsLocale_session", "rememberme"
 				};
             }
             else if (step == LoginStep.Home)
             {
-                mCookies1 = new string[] 
+                mCookies = new string[] 
 				{
 					"PREF", "rememberme", "_rtok", "SID", "LH"
 				};
             }
-            string[] mCookies = mCookies1;
 
             foreach (string name in mCookies)
             {
