@@ -373,7 +373,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                         {
                             continue;
                         }
-                        return Convert.ToString(g.Captures[0].Value);
+                        return g.Captures[0].Value;
                     }
                 }
             }
