@@ -340,7 +340,7 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                     m = m.NextMatch();
                 }
                 //create the form data
-                StringBuilder _formData = new StringBuilder();
+                StringBuilder formData = new StringBuilder();
                 foreach (DictionaryEntry entry in _keys)
                 {
                     if (entry.Key.Equals("continue"))
@@ -349,17 +349,17 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                         // The stored "continue" value has its last character dropped before
                         // URL-encoding, so this branch assumes that value is at least one
                         // character long; an empty value would make Remove throw.
-                        _formData.Append(string.Format("{0}={1}&", entry.Key, System.Web.HttpUtility.UrlEncode(val.Remove(val.Length - 1, 1))));
+                        formData.Append(string.Format("{0}={1}&", entry.Key, System.Web.HttpUtility.UrlEncode(val.Remove(val.Length - 1, 1))));
                     }
                     else
                     {
-                        _formData.Append(string.Format("{0}={1}&", entry.Key, entry.Value));
+                        formData.Append(string.Format("{0}={1}&", entry.Key, entry.Value));
                     }
                 }
                 // Removes the trailing '&' left by the loop. If no hidden fields were ever
                 // collected, the builder is empty and Remove throws.
-                _formData.Remove(_formData.Length - 1, 1);
-                returnValue = _formData.ToString();
+                formData.Remove(formData.Length - 1, 1);
+                returnValue = formData.ToString();
 
             }
             else if (style == FilterStyle.ValueOnly)
