@@ -366,10 +366,10 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
 		private void AlbumCollectionChanged(object sender, System.EventArgs e)
 		{
 			AlbumEventArgs a	= (AlbumEventArgs) e;
-			PicasaAlbum[] array	= (PicasaAlbum[]) a.Items.ToArray(typeof(PicasaAlbum));
-			if(array != null && array.Length > 0)
+			PicasaAlbum[] albums	= (PicasaAlbum[]) a.Items.ToArray(typeof(PicasaAlbum));
+			if(albums != null && albums.Length > 0)
 			{
-				comboBoxAlbum.Items.AddRange(array);
+				comboBoxAlbum.Items.AddRange(albums);
 			
 				// This maps the combo's displayed text and value to album properties.
 				comboBoxAlbum.DisplayMember	= "AlbumName";
