@@ -167,9 +167,9 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
                 }
 
                 // wrapping
-                if (_image.Wrapping.Setting == 0)
+                if (_image.Wrapping.Setting == PicasaImage.TextWrapping.CONST_LEFT)
                     comboBoxWrapping.SelectedIndex = 0;
-                else if (_image.Wrapping.Setting == 1)
+                else if (_image.Wrapping.Setting == PicasaImage.TextWrapping.CONST_RIGHT)
                     comboBoxWrapping.SelectedIndex = 1;
                 else
                     comboBoxWrapping.SelectedIndex = 2;
@@ -771,18 +771,18 @@ namespace Priridor.LiveWriter.Picasa.ImageHandler
         {
             if (comboBoxWrapping.SelectedItem.ToString() == TEXT_WRAPPING_INLINE)
             {
-                return 2;
+                return PicasaImage.TextWrapping.CONST_INLINE;
             }
             else if (comboBoxWrapping.SelectedItem.ToString() == TEXT_WRAPPING_LEFT)
             {
-                return 0;
+                return PicasaImage.TextWrapping.CONST_LEFT;
             }
             else if (comboBoxWrapping.SelectedItem.ToString() == TEXT_WRAPPING_RIGHT)
             {
-                return 1;
+                return PicasaImage.TextWrapping.CONST_RIGHT;
             }
             else
-                return 0;
+                return PicasaImage.TextWrapping.CONST_LEFT;
         }
 
         private void buttonCancel_Click(object sender, System.EventArgs e)
