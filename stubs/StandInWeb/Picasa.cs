@@ -1,5 +1,5 @@
-// Stand-in for Google's ClientLogin and Picasa Web (002). It works on ROOT/picasa/<user>/: an account is a
-// folder with a "password" file, an album a sub-folder of pictures. Addresses mirror the ones 002 asks for:
+// Stand-in for Google's ClientLogin and Picasa Web (Picasa Link). It works on ROOT/picasa/<user>/: an account is a
+// folder with a "password" file, an album a sub-folder of pictures. Addresses mirror the ones Picasa Link asks for:
 // POST /accounts/ClientLogin; /data/feed/api/user/<user> (GET album feed, POST new album);
 // /data/feed/api/user/<user>/albumid/<id> (GET photo feed, POST multipart upload); pictures at
 // /picasa/<user>/<album>/<name> and /picasa/<user>/<album>/s<size>/<name>; an album's page at /picasa/<user>/<album>.

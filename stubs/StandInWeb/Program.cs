@@ -1,4 +1,4 @@
-// Stand-in web service for SkyDrive (001) and for Google's login and Picasa Web (002), which
+// Stand-in web service for SkyDrive (Sky Drive Attachment) and for Google's login and Picasa Web (Picasa Link), which
 // can't be had here. It listens on 127.0.0.1 and works on a folder of this machine.
 // Usage: StandInWeb.exe PORT FOLDER
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for SkyDrive's web folders (001): /skydrive/<user>/ serves the folder ROOT/skydrive/<user>/,
+// Stand-in for SkyDrive's web folders (Sky Drive Attachment): /skydrive/<user>/ serves the folder ROOT/skydrive/<user>/,
 // a folder's address gives a plain feed of its files (name, address, size), a file's address its bytes.
 using System;
 using System.IO;
