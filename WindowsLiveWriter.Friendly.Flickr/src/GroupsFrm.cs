@@ -14,7 +14,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 
     public class GroupsFrm : UserControl
     {
-        private GroupsCheckChangeHandler bd;
+        private GroupsCheckChangeHandler myCheckChangeEvent;
         private IContainer components;
         private TableLayoutPanel tableLayoutPanel1;
         private TableLayoutPanel tableLayoutPanel2;
@@ -32,12 +32,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.bd = (GroupsCheckChangeHandler)Delegate.Combine(this.bd, value);
+                this.myCheckChangeEvent = (GroupsCheckChangeHandler)Delegate.Combine(this.myCheckChangeEvent, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.bd = (GroupsCheckChangeHandler)Delegate.Remove(this.bd, value);
+                this.myCheckChangeEvent = (GroupsCheckChangeHandler)Delegate.Remove(this.myCheckChangeEvent, value);
             }
         }
 
@@ -69,18 +69,18 @@ namespace WindowsLiveWriter.Friendly.Flickr
             // The labels and both layout panels route their clicks here too, so a click anywhere
             // on the tile toggles it. Listeners get the new state.
             this.Selected = !this.Selected;
-            if (this.bd != null)
+            if (this.myCheckChangeEvent != null)
             {
-                this.bd(this, this.Selected);
+                this.myCheckChangeEvent(this, this.Selected);
             }
         }
 
         private void graphicsCom1_SelectedEvent(bool selected)
         {
             this.Selected = selected;
-            if (this.bd != null)
+            if (this.myCheckChangeEvent != null)
             {
-                this.bd(this, this.Selected);
+                this.myCheckChangeEvent(this, this.Selected);
             }
         }
 

@@ -16,7 +16,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
     /// </summary>
     public class SetsFrm : UserControl
     {
-        private SetsCheckChangeHandler bd;
+        private SetsCheckChangeHandler myCheckChangeEvent;
         private TableLayoutPanel tableLayoutPanel2;
         private Label label1;
         private Label label2;
@@ -28,12 +28,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.bd = (SetsCheckChangeHandler)Delegate.Combine(this.bd, value);
+                this.myCheckChangeEvent = (SetsCheckChangeHandler)Delegate.Combine(this.myCheckChangeEvent, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.bd = (SetsCheckChangeHandler)Delegate.Remove(this.bd, value);
+                this.myCheckChangeEvent = (SetsCheckChangeHandler)Delegate.Remove(this.myCheckChangeEvent, value);
             }
         }
 
@@ -51,9 +51,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
         {
             // A click anywhere on the tile toggles it; listeners get the new state.
             this.Selected = !this.Selected;
-            if (this.bd != null)
+            if (this.myCheckChangeEvent != null)
             {
-                this.bd(this, this.Selected);
+                this.myCheckChangeEvent(this, this.Selected);
             }
         }
 
