@@ -412,14 +412,14 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         if (textBox3.Text.Length == 0 || textBox6.Text.Length == 0 || textBox7.Text.Length == 0) textBox4.Text = "";
                         else
                         {
-                            float lat1 = Convert.ToSingle(textBox3.Text);
-                            float lat2 = Convert.ToSingle(textBox6.Text);
-                            float lat3 = Convert.ToSingle(textBox7.Text);
-                            int c = comboBox2.SelectedIndex;
+                            float degrees = Convert.ToSingle(textBox3.Text);
+                            float minutes = Convert.ToSingle(textBox6.Text);
+                            float seconds = Convert.ToSingle(textBox7.Text);
+                            int hemisphere = comboBox2.SelectedIndex;
                             float dec = 0;
-                            // The selected hemisphere index goes in as c, and the result is
+                            // The selected hemisphere index goes in, and the result is
                             // written into dec by reference.
-                            GpsConverter.DegreesMinutesSecondsToDecimalDegrees(lat1, lat2, lat3, c, ref dec);
+                            GpsConverter.DegreesMinutesSecondsToDecimalDegrees(degrees, minutes, seconds, hemisphere, ref dec);
                             textBox4.Text = dec.ToString();
                         }
                         foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
@@ -448,12 +448,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         if (textBox8.Text.Length == 0 || textBox9.Text.Length == 0 || textBox10.Text.Length == 0) textBox5.Text = "";
                         else
                         {
-                            float lat1 = Convert.ToSingle(textBox8.Text);
-                            float lat2 = Convert.ToSingle(textBox9.Text);
-                            float lat3 = Convert.ToSingle(textBox10.Text);
-                            int c = comboBox3.SelectedIndex;
+                            float degrees = Convert.ToSingle(textBox8.Text);
+                            float minutes = Convert.ToSingle(textBox9.Text);
+                            float seconds = Convert.ToSingle(textBox10.Text);
+                            int hemisphere = comboBox3.SelectedIndex;
                             float dec = 0;
-                            GpsConverter.DegreesMinutesSecondsToDecimalDegrees(lat1, lat2, lat3, c, ref dec);
+                            GpsConverter.DegreesMinutesSecondsToDecimalDegrees(degrees, minutes, seconds, hemisphere, ref dec);
                             textBox5.Text = dec.ToString();
                         }
                         foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
@@ -508,12 +508,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     if (textBox3.Text.Length == 0 || textBox6.Text.Length == 0 || textBox7.Text.Length == 0) textBox4.Text = "";
                     else
                     {
-                        float lat1 = Convert.ToSingle(textBox3.Text);
-                        float lat2 = Convert.ToSingle(textBox6.Text);
-                        float lat3 = Convert.ToSingle(textBox7.Text);
-                        int c = comboBox2.SelectedIndex;
+                        float degrees = Convert.ToSingle(textBox3.Text);
+                        float minutes = Convert.ToSingle(textBox6.Text);
+                        float seconds = Convert.ToSingle(textBox7.Text);
+                        int hemisphere = comboBox2.SelectedIndex;
                         float dec = 0;
-                        GpsConverter.DegreesMinutesSecondsToDecimalDegrees(lat1, lat2, lat3, c, ref dec);
+                        GpsConverter.DegreesMinutesSecondsToDecimalDegrees(degrees, minutes, seconds, hemisphere, ref dec);
                         textBox4.Text = dec.ToString();
                     }
                     foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
@@ -536,12 +536,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     if (textBox8.Text.Length == 0 || textBox9.Text.Length == 0 || textBox10.Text.Length == 0) textBox5.Text = "";
                     else
                     {
-                        float lat1 = Convert.ToSingle(textBox8.Text);
-                        float lat2 = Convert.ToSingle(textBox9.Text);
-                        float lat3 = Convert.ToSingle(textBox10.Text);
-                        int c = comboBox3.SelectedIndex;
+                        float degrees = Convert.ToSingle(textBox8.Text);
+                        float minutes = Convert.ToSingle(textBox9.Text);
+                        float seconds = Convert.ToSingle(textBox10.Text);
+                        int hemisphere = comboBox3.SelectedIndex;
                         float dec = 0;
-                        GpsConverter.DegreesMinutesSecondsToDecimalDegrees(lat1, lat2, lat3, c, ref dec);
+                        GpsConverter.DegreesMinutesSecondsToDecimalDegrees(degrees, minutes, seconds, hemisphere, ref dec);
                         textBox5.Text = dec.ToString();
                     }
                     foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
