@@ -365,14 +365,13 @@ namespace WindowsLiveWriter.Friendly.Flickr
 				Font f = new Font(this.Font.FontFamily, 20, FontStyle.Bold);
 				e.Graphics.SmoothingMode = SmoothingMode.AntiAlias; //文字更清晰
 				SizeF size = e.Graphics.MeasureString(strText, f);
-				// x holds the vertical offset and y the horizontal one. For example, a panel 200
-				// high with text 30 high gives x = 85.
-				float x = (this.相片集FLP.Height - size.Height) / 2;
-				float y = (this.相片集FLP.Width - size.Width) / 2;
+				// For example, a panel 200 high with text 30 high gives y = 85.
+				float y = (this.相片集FLP.Height - size.Height) / 2;
+				float x = (this.相片集FLP.Width - size.Width) / 2;
 
 				using (SolidBrush brush = new SolidBrush(Color.LightGray))
 				{
-					e.Graphics.DrawString(strText, f, brush, new PointF(y, x));
+					e.Graphics.DrawString(strText, f, brush, new PointF(x, y));
 				}
 				f.Dispose();
 			}
@@ -386,12 +385,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
 				Font f = new Font(this.Font.FontFamily, 20, FontStyle.Bold);
 				e.Graphics.SmoothingMode = SmoothingMode.AntiAlias; //文字更清晰
 				SizeF size = e.Graphics.MeasureString(strText, f);
-				float x = (this.群組FLP.Height - size.Height) / 2;
-				float y = (this.群組FLP.Width - size.Width) / 2;
+				float y = (this.群組FLP.Height - size.Height) / 2;
+				float x = (this.群組FLP.Width - size.Width) / 2;
 
 				using (SolidBrush brush = new SolidBrush(Color.LightGray))
 				{
-					e.Graphics.DrawString(strText, f, brush, new PointF(y, x));
+					e.Graphics.DrawString(strText, f, brush, new PointF(x, y));
 				}
 				f.Dispose();
 			}
