@@ -33,7 +33,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
     public delegate string CreateHtmlHandler(BrowerPhotoFrm sender, PhotoSizeType size);
     public delegate void GroupsCheckChangeHandler(GroupsFrm sender, bool selected);
     public delegate void SelectedChangeHandler();
-    public delegate void DragDropHandler(object size);
+    public delegate void DragDropHandler(object sender);
     public delegate void DownloadPictureHandler(PhotoSizeType size);
     public delegate void CopyPictureUrlHandler(PhotoSizeType size);
     public delegate void BrowerPictureHandler(FFPhoto photo);
