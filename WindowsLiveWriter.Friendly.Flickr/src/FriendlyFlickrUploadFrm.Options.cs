@@ -275,10 +275,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
 				{
 					foreach (FFPhoto p in photoFlow1.GetSelectedItems())
 					{
-						PhotoParameter pp = p.PhotoParameter;
 						// The combo index is stored as the value, so the item order must match the
 						// stored numbers.
-						pp.ContentType = this.相片型態CBB.SelectedIndex;
+						p.PhotoParameter.ContentType = this.相片型態CBB.SelectedIndex;
 					}
 				}
 			}
@@ -295,8 +294,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 				{
 					foreach (FFPhoto p in photoFlow1.GetSelectedItems())
 					{
-						PhotoParameter pp = p.PhotoParameter;
-						pp.SafetyLevel = this.安全等級CBB.SelectedIndex;
+						p.PhotoParameter.SafetyLevel = this.安全等級CBB.SelectedIndex;
 					}
 				}
 			}
@@ -313,8 +311,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 				{
 					foreach (FFPhoto p in photoFlow1.GetSelectedItems())
 					{
-						PhotoParameter pp = p.PhotoParameter;
-						pp.HiddenFromSearch = this.在公開網站區域隱藏CBB.SelectedIndex;
+						p.PhotoParameter.HiddenFromSearch = this.在公開網站區域隱藏CBB.SelectedIndex;
 					}
 				}
 			}
@@ -327,8 +324,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 			{
 				foreach (FFPhoto p in photoFlow1.GetSelectedItems())
 				{
-					PhotoParameter pp = p.PhotoParameter;
-					pp.ContentType = this.相片型態CBB.SelectedIndex;
+					p.PhotoParameter.ContentType = this.相片型態CBB.SelectedIndex;
 				}
 			}
 		}
@@ -339,8 +335,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 			{
 				foreach (FFPhoto p in photoFlow1.GetSelectedItems())
 				{
-					PhotoParameter pp = p.PhotoParameter;
-					pp.SafetyLevel = this.安全等級CBB.SelectedIndex;
+					p.PhotoParameter.SafetyLevel = this.安全等級CBB.SelectedIndex;
 				}
 			}
 		}
@@ -351,8 +346,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 			{
 				foreach (FFPhoto p in photoFlow1.GetSelectedItems())
 				{
-					PhotoParameter pp = p.PhotoParameter;
-					pp.HiddenFromSearch = this.在公開網站區域隱藏CBB.SelectedIndex;
+					p.PhotoParameter.HiddenFromSearch = this.在公開網站區域隱藏CBB.SelectedIndex;
 				}
 			}
 		}

@@ -106,8 +106,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 {
                     foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                     {
-                        PhotoParameter p = ffp.PhotoParameter;
-                        p.Tag = ToTag();
+                        ffp.PhotoParameter.Tag = ToTag();
                         ffp.PhotoFrm.SetToolTip();
                     }
                 }
@@ -159,8 +158,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 {
                     foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                     {
-                        PhotoParameter p = ffp.PhotoParameter;
-                        p.Tag = ToTag(e.Item, e.Label);
+                        ffp.PhotoParameter.Tag = ToTag(e.Item, e.Label);
                         ffp.PhotoFrm.SetToolTip();
                     }
                 }
@@ -239,8 +237,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                 {
-                    PhotoParameter p = ffp.PhotoParameter;
-                    p.Tag = ToTag(-1, null);
+                    ffp.PhotoParameter.Tag = ToTag(-1, null);
                     ffp.PhotoFrm.SetToolTip();
                 }
             }
@@ -424,10 +421,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         }
                         foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                         {
-                            PhotoParameter p = ffp.PhotoParameter;
                             // The value is parsed again from the text shown in the box, so all
                             // selected photos get the same rounded value that is displayed.
-                            p.Latitude = Convert.ToSingle(textBox4.Text);
+                            ffp.PhotoParameter.Latitude = Convert.ToSingle(textBox4.Text);
                             ffp.PhotoFrm.SetToolTip();
                         }
                     }
@@ -458,8 +454,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         }
                         foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                         {
-                            PhotoParameter p = ffp.PhotoParameter;
-                            p.Longitude = Convert.ToSingle(textBox5.Text);
+                            ffp.PhotoParameter.Longitude = Convert.ToSingle(textBox5.Text);
                             ffp.PhotoFrm.SetToolTip();
                         }
                     }
@@ -518,8 +513,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     }
                     foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                     {
-                        PhotoParameter p = ffp.PhotoParameter;
-                        p.Latitude = Convert.ToSingle(textBox4.Text);
+                        ffp.PhotoParameter.Latitude = Convert.ToSingle(textBox4.Text);
                         ffp.PhotoFrm.SetToolTip();
                     }
                 }
@@ -546,8 +540,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     }
                     foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                     {
-                        PhotoParameter p = ffp.PhotoParameter;
-                        p.Longitude = Convert.ToSingle(textBox5.Text);
+                        ffp.PhotoParameter.Longitude = Convert.ToSingle(textBox5.Text);
                         ffp.PhotoFrm.SetToolTip();
                     }
                 }
@@ -809,8 +802,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                 {
-                    PhotoParameter p = ffp.PhotoParameter;
-                    p.Tag = ToTag();
+                    ffp.PhotoParameter.Tag = ToTag();
                     ffp.PhotoFrm.SetToolTip();
                 }
             }
@@ -834,8 +826,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                 {
-                    PhotoParameter p = ffp.PhotoParameter;
-                    p.Tag = ToTag();
+                    ffp.PhotoParameter.Tag = ToTag();
                     ffp.PhotoFrm.SetToolTip();
                 }
             }
@@ -872,8 +863,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 foreach (FFPhoto ffp in photoFlow1.GetSelectedItems())
                 {
-                    PhotoParameter p = ffp.PhotoParameter;
-                    p.Tag = "";
+                    ffp.PhotoParameter.Tag = "";
                     ffp.PhotoFrm.SetToolTip();
                 }
             }

@@ -156,8 +156,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 // the list.
                 if (Parameter.Exif != null)
                 {
-                    List<Exifdata> allEx = Parameter.Exif.GetAllExifData();
-                    foreach (Exifdata ed in allEx)
+                    foreach (Exifdata ed in Parameter.Exif.GetAllExifData())
                     {
                         ListViewItem ee = new ListViewItem();
                         try

@@ -170,8 +170,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             // Invoke blocks the calling thread until the UI thread has applied the text.
             if (this.label3.InvokeRequired)
             {
-                SetGroupFullInfoCalback method = new SetGroupFullInfoCalback(this.SetGroupFullInfo);
-                base.Invoke(method, new object[] { info });
+                base.Invoke(new SetGroupFullInfoCalback(this.SetGroupFullInfo), new object[] { info });
             }
             else if ((info.ThrottleInfo.Mode == GroupThrottleMode.None) || (info.ThrottleInfo.Mode == GroupThrottleMode.Unlimited))
             {
@@ -189,8 +188,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
         {
             if (this.graphicsCom1.InvokeRequired)
             {
-                SetImageCallback method = new SetImageCallback(this.SetPictureImage);
-                base.Invoke(method, new object[] { image });
+                base.Invoke(new SetImageCallback(this.SetPictureImage), new object[] { image });
             }
             else if (image != null)
             {
