@@ -158,12 +158,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 {
                     foreach (Exifdata ed in Parameter.Exif.GetAllExifData())
                     {
-                        ListViewItem ee = new ListViewItem();
+                        ListViewItem item = new ListViewItem();
                         try
                         {
-                            ee.Text = ed.Name;
-                            ee.SubItems.Add(ed.Value);
-                            listView2.Items.Add(ee);
+                            item.Text = ed.Name;
+                            item.SubItems.Add(ed.Value);
+                            listView2.Items.Add(item);
                         }
                         catch { }
                     }
