@@ -46,12 +46,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     // fewer than three fields throws, and the catch then stops restoring the
                     // remaining albums.
                     string[] sets = FriendlyFlickr.Settings.UploadPhotoTempSet.Split(new string[] { "[:::SetParameter:::]" }, System.StringSplitOptions.RemoveEmptyEntries);
-                    foreach (string a in sets)      
+                    foreach (string album in sets)      
                     {
                         Photoset tmpPS = new Photoset();
-                        tmpPS.PhotosetId = a.Split(new string[] { "[:::Parameter:::]" }, System.StringSplitOptions.None)[0];
-                        tmpPS.Title = a.Split(new string[] { "[:::Parameter:::]" }, System.StringSplitOptions.None)[1];
-                        tmpPS.Description = a.Split(new string[] { "[:::Parameter:::]" }, System.StringSplitOptions.None)[2];
+                        tmpPS.PhotosetId = album.Split(new string[] { "[:::Parameter:::]" }, System.StringSplitOptions.None)[0];
+                        tmpPS.Title = album.Split(new string[] { "[:::Parameter:::]" }, System.StringSplitOptions.None)[1];
+                        tmpPS.Description = album.Split(new string[] { "[:::Parameter:::]" }, System.StringSplitOptions.None)[2];
                         SetsFrm sf = new SetsFrm(tmpPS);
                         sf.TabStop = true;
                         sf.CheckChangeEvent += new SetsCheckChangeHandler(sf_CheckChangeEvent);
@@ -116,9 +116,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                             pf.FFPhoto.PhotoParameter.ContentType = p.ContentType;
                             pf.FFPhoto.PhotoParameter.SafetyLevel = p.SafetyLevel;
                             pf.FFPhoto.PhotoParameter.HiddenFromSearch = p.HiddenFromSearch;
-                            foreach (string ip in p.Groups)
+                            foreach (string groupId in p.Groups)
                             {
-                                pf.FFPhoto.PhotoParameter.Groups.Add(ip);
+                                pf.FFPhoto.PhotoParameter.Groups.Add(groupId);
                             }
                             foreach (string s in p.Sets)
                             {
