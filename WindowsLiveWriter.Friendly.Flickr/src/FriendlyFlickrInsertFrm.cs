@@ -131,8 +131,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     // the list only further down.
                     while (myFlickrPhotoFrms.Count > 0)
                     {
-                        FFPhoto frm = myFlickrPhotoFrms.Dequeue();
-                        CreateBackgroundAction(BackgroundState.DownloadImage, frm);
+                        FFPhoto ff_photo = myFlickrPhotoFrms.Dequeue();
+                        CreateBackgroundAction(BackgroundState.DownloadImage, ff_photo);
                         if (myIsSearching)
                             break;
                         if (myBackgroundActionList.Count > 1)
@@ -190,7 +190,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
         /// </summary>
         void backgroundAction_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            BackgroundWorker GetInfo = (BackgroundWorker)sender;
+            BackgroundWorker worker = (BackgroundWorker)sender;
             try
             {
                 BackgroundAction action = (BackgroundAction)e.UserState;
@@ -207,12 +207,11 @@ namespace WindowsLiveWriter.Friendly.Flickr
                             {
                                 string ver = reader.ReadLine();
                                 
-                                string p1 = FriendlyFlickrProductVersion;
-                                string[] p1function = p1.Split('.');
-                                string[] p2Function = ver.Split('.');
+                                string[] ownParts = FriendlyFlickrProductVersion.Split('.');
+                                string[] newParts = ver.Split('.');
                                 for (int j = 0; j < 4; j++)
                                 {
-                                    if (Convert.ToInt32(p1function[j]) < Convert.ToInt32(p2Function[j]))
+                                    if (Convert.ToInt32(ownParts[j]) < Convert.ToInt32(newParts[j]))
                                     {
                                         string msg = string.Format(Resource.GetString("Resource_008"), ver);
                                         // The browser is opened only when the user answers Yes;
@@ -223,7 +222,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                                         Process.Start("http://author-blog.example/search/label/Friendly.Flickr");
                                         break;
                                     }
-                                    else if (Convert.ToInt32(p1function[j]) > Convert.ToInt32(p2Function[j]))
+                                    else if (Convert.ToInt32(ownParts[j]) > Convert.ToInt32(newParts[j]))
                                     {
                                         break;
                                     }
@@ -241,8 +240,8 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 }
                 else if (action.BackgroundState == BackgroundState.DeletePicture)
                 {
-                    FFPhoto frm = (FFPhoto)action.Result;
-                    myPhotoGrid.Delete(frm);
+                    FFPhoto ff_photo = (FFPhoto)action.Result;
+                    myPhotoGrid.Delete(ff_photo);
                 }
                 else if (action.BackgroundState == BackgroundState.GetUserInfo)
                 {
@@ -373,12 +372,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
                             myPhotoGrid.DoSuspendLayout();
                             foreach (Photo photo in photos.PhotoCollection)
                             {
-                                FFPhoto frm = new FFPhoto(photo);
+                                FFPhoto ff_photo = new FFPhoto(photo);
                                 // Results from a search that has since been replaced stop being
                                 // added here, so the grid never mixes pages from two searches. The
                                 // hash code stored when the newest search started is what makes a
                                 // worker current.
-                                if (mySearchHashCode != GetInfo.GetHashCode()) break;
+                                if (mySearchHashCode != worker.GetHashCode()) break;
                                 // Only a plain photo search with radioButton1 checked shows photos
                                 // as AnyUser; every other search kind shows them ByUser.
                                 DisplayType displayType = DisplayType.ByUser;
@@ -387,18 +386,18 @@ namespace WindowsLiveWriter.Friendly.Flickr
                                     if (radioButton1.Checked)
                                         displayType = DisplayType.AnyUser;
                                 }
-                                myPhotoGrid.Add(frm, displayType, new DragDropHandler(photo_DragDropEvent), new DownloadPictureHandler(photo_DownloadPictureEvent), new CopyPictureUrlHandler(photo_CopyPictureUrlEvent), new BrowerPictureHandler(photo_BrowerPictureEvent), new DeletePhotoFromFlickrServerHandler(photo_DeletePhotoFromFlickrServerEvent), null,null);
+                                myPhotoGrid.Add(ff_photo, displayType, new DragDropHandler(photo_DragDropEvent), new DownloadPictureHandler(photo_DownloadPictureEvent), new CopyPictureUrlHandler(photo_CopyPictureUrlEvent), new BrowerPictureHandler(photo_BrowerPictureEvent), new DeletePhotoFromFlickrServerHandler(photo_DeletePhotoFromFlickrServerEvent), null,null);
                                 // One thumbnail download is started directly, and only if none is
                                 // running; all others go to myFlickrPhotoFrms for the completed
                                 // handler to chain.
                                 if (!isFirst && myIsDownloadImageing == 0)
                                 {
-                                    CreateBackgroundAction(BackgroundState.DownloadImage, frm);
+                                    CreateBackgroundAction(BackgroundState.DownloadImage, ff_photo);
                                     isFirst = true;
                                 }
                                 else
                                 {
-                                    myFlickrPhotoFrms.Enqueue(frm);
+                                    myFlickrPhotoFrms.Enqueue(ff_photo);
                                 }
                             }
                             myPhotoGrid.DoResumeLayout();
@@ -491,17 +490,17 @@ namespace WindowsLiveWriter.Friendly.Flickr
                             myPhotoGrid.DoSuspendLayout();
                             foreach (Photo photo in set.PhotoCollection)
                             {
-                                FFPhoto frm = new FFPhoto(photo);
-                                if (mySearchHashCode != GetInfo.GetHashCode()) break;
-                                myPhotoGrid.Add(frm, DisplayType.ByUser, new DragDropHandler(photo_DragDropEvent), new DownloadPictureHandler(photo_DownloadPictureEvent), new CopyPictureUrlHandler(photo_CopyPictureUrlEvent), new BrowerPictureHandler(photo_BrowerPictureEvent), new DeletePhotoFromFlickrServerHandler(photo_DeletePhotoFromFlickrServerEvent), null, null);
+                                FFPhoto ff_photo = new FFPhoto(photo);
+                                if (mySearchHashCode != worker.GetHashCode()) break;
+                                myPhotoGrid.Add(ff_photo, DisplayType.ByUser, new DragDropHandler(photo_DragDropEvent), new DownloadPictureHandler(photo_DownloadPictureEvent), new CopyPictureUrlHandler(photo_CopyPictureUrlEvent), new BrowerPictureHandler(photo_BrowerPictureEvent), new DeletePhotoFromFlickrServerHandler(photo_DeletePhotoFromFlickrServerEvent), null, null);
                                 if (!isFirst && myIsDownloadImageing == 0)
                                 {
-                                    CreateBackgroundAction(BackgroundState.DownloadImage, frm);
+                                    CreateBackgroundAction(BackgroundState.DownloadImage, ff_photo);
                                     isFirst = true;
                                 }
                                 else
                                 {
-                                    myFlickrPhotoFrms.Enqueue(frm);
+                                    myFlickrPhotoFrms.Enqueue(ff_photo);
                                 }
                             }
                             myPhotoGrid.DoResumeLayout();
