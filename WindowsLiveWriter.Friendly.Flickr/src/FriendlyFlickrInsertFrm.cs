@@ -180,8 +180,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 // Runs on every path, including when the empty catch has swallowed an exception
                 // from reading e.Result, so each finished worker is disposed exactly once here.
                 if (backgroundAction != null)
-                    if (backgroundAction!=null)
-                backgroundAction.Dispose();
+                    backgroundAction.Dispose();
             }
         }
         /// <summary>
@@ -479,7 +478,6 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 else if (action.BackgroundState == BackgroundState.SerachSet)
                 {
                     bool isFirst = false;
-                    Photoset set1 = (Photoset)action.UserData;
                     Photoset set = (Photoset)action.Result;
 
                     if (set.PhotoCollection != null)
