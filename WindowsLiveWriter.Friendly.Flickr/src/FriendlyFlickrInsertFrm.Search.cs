@@ -914,19 +914,17 @@ namespace WindowsLiveWriter.Friendly.Flickr
             String imgWidth = "";
                 // A value of 0 omits the attribute rather than writing width='0'. The same applies
                 // to height below.
-                if ((Decimal)numericUpDown4.Value != 0)
+                if (numericUpDown4.Value != 0)
                 {
                     String widthFormat = " width='{0}' ";
-                    Decimal num = (Decimal)numericUpDown4.Value;
-                    imgWidth = String.Format(widthFormat, num.ToString());
+                    imgWidth = String.Format(widthFormat, numericUpDown4.Value.ToString());
                 }
 
             String imgHeight = "";
-                if ((Decimal)numericUpDown5.Value != 0)
+                if (numericUpDown5.Value != 0)
                 {
                     String heightFormat = " height='{0}' ";
-                    Decimal num = (Decimal)numericUpDown5.Value;
-                    imgHeight = String.Format(heightFormat, num.ToString());
+                    imgHeight = String.Format(heightFormat, numericUpDown5.Value.ToString());
                 }
 
                    html = String.Format(
