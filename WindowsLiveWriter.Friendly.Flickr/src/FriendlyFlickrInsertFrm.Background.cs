@@ -31,22 +31,22 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 // gives "123_abc_t.xml", so a new secret means a new cache file.
                 ff_photo.PhotoInfo = new PhotoInfoFile(ff_photo.Photo.PhotoId + "_" + ff_photo.Photo.Secret + "_t.xml");
 
-                bool azureUpdate = false;
+                bool needsUpdate = false;
                 // The cache is refreshed from the service only when the list's last-update stamp
                 // differs from the cached one, or when the list gives no stamp and the cached
                 // stamp is empty. Otherwise the cached record is only migrated forward by version.
                 if (ff_photo.Photo.lastupdate_raw != null)
                 {
                     if (ff_photo.PhotoInfo.lastupdate_raw != ff_photo.Photo.lastupdate_raw)
-                        azureUpdate = true;
+                        needsUpdate = true;
                 }
                 else
                 {
                     if (ff_photo.PhotoInfo.lastupdate_raw == string.Empty)
-                        azureUpdate = true;
+                        needsUpdate = true;
                 }
 
-                if (azureUpdate)
+                if (needsUpdate)
                 {
                     FlickrNet.Flickr f = FriendlyFlickr.Flickr();
                     PhotoPermissions perms = f.PhotosGetPerms(ff_photo.Photo.PhotoId);
@@ -177,16 +177,16 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         // "1[:::Parameter:::]A[:::SetParameter:::]2[:::Parameter:::]B". This call
                         // has no try of its own, so a failure here skips the thumbnail refresh
                         // below.
-                        StringBuilder t1 = new StringBuilder();
+                        StringBuilder setString = new StringBuilder();
                         AllContexts sets = f.PhotosGetAllContexts(ff_photo.Photo.PhotoId);
                         foreach (ContextSet set in sets.Sets)
                         {
-                            if (t1.Length == 0)
-                                t1.Append(String.Format("{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
+                            if (setString.Length == 0)
+                                setString.Append(String.Format("{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
                             else
-                                t1.Append(String.Format("[:::SetParameter:::]{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
+                                setString.Append(String.Format("[:::SetParameter:::]{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
                         }
-                        ff_photo.PhotoInfo.Set = t1.ToString();
+                        ff_photo.PhotoInfo.Set = setString.ToString();
                     }
                     // Version 3 is recorded and the file closed here only when all three parts
                     // were requested. A partial refresh does neither.
@@ -310,17 +310,17 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     }
                     if (ff_photo.PhotoInfo.Version == 1)
                     {
-                        StringBuilder t1 = new StringBuilder();
+                        StringBuilder setString = new StringBuilder();
                         FlickrNet.Flickr f = FriendlyFlickr.Flickr();
                         AllContexts sets = f.PhotosGetAllContexts(ff_photo.Photo.PhotoId);
                         foreach (ContextSet set in sets.Sets)
                         {
-                            if (t1.Length == 0)
-                                t1.Append(String.Format("{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
+                            if (setString.Length == 0)
+                                setString.Append(String.Format("{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
                             else
-                                t1.Append(String.Format("[:::SetParameter:::]{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
+                                setString.Append(String.Format("[:::SetParameter:::]{0}[:::Parameter:::]{1}", set.PhotosetId, set.Title));
                         }
-                        ff_photo.PhotoInfo.Set = t1.ToString();
+                        ff_photo.PhotoInfo.Set = setString.ToString();
                         ff_photo.PhotoInfo.Version = 2;
                     }
 
@@ -340,11 +340,11 @@ namespace WindowsLiveWriter.Friendly.Flickr
 
                     if (ff_photo.PhotoFrm != null)
                     {
-                        string fn2 = FriendlyFlickr.GetTempFilename(FriendlyFlickr.GetUriFullName(ff_photo.ThumbnailUrl));
+                        string thumbFile = FriendlyFlickr.GetTempFilename(FriendlyFlickr.GetUriFullName(ff_photo.ThumbnailUrl));
 
                         // If a cached thumbnail file exists, its embedded EXIF thumbnail is tried
                         // first. Only when that returns null is the whole file decoded.
-                        if (!File.Exists(fn2))
+                        if (!File.Exists(thumbFile))
                         {
                             if (!FriendlyFlickr.Settings.UsesProxy)
                             {
@@ -357,10 +357,10 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         }
                         else
                         {
-                            Bitmap bm = (Bitmap)ExifThumbReader.ReadThumb(fn2);
+                            Bitmap bm = (Bitmap)ExifThumbReader.ReadThumb(thumbFile);
                             if (bm == null)
                             {
-                                bm = new Bitmap(fn2);
+                                bm = new Bitmap(thumbFile);
                             }
                             ff_photo.PhotoFrm.SetPictureImage(bm);
                         }
@@ -499,19 +499,19 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     // The old version file is deleted first. A file at this path afterwards can
                     // only have come from this download. The result is the file path, not its
                     // contents.
-                    string dv = string.Format(@"{0}\Friendly.Flickr.Version.txt", Application.StartupPath);
-                    if (File.Exists(dv))
+                    string versionFile = string.Format(@"{0}\Friendly.Flickr.Version.txt", Application.StartupPath);
+                    if (File.Exists(versionFile))
                     {
-                        File.Delete(dv);
+                        File.Delete(versionFile);
                     }
                     // FRIENDLY_FLICKR_VERSION_URL, when set, gives the address of the version file.
-                    new FileDownloader(Environment.GetEnvironmentVariable("FRIENDLY_FLICKR_VERSION_URL") ?? "http://downloads.example/Program/Friendly.Flickr.Version.txt", dv).StartDownload();
+                    new FileDownloader(Environment.GetEnvironmentVariable("FRIENDLY_FLICKR_VERSION_URL") ?? "http://downloads.example/Program/Friendly.Flickr.Version.txt", versionFile).StartDownload();
 
                     if (worker.CancellationPending)
                     {
                         e.Cancel = true;
                     }
-                    action.Result = dv;
+                    action.Result = versionFile;
                     worker.ReportProgress(0, action);
                 }
                 else if (action.BackgroundState == BackgroundState.DeletePicture)
@@ -643,9 +643,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 else if (action.BackgroundState == BackgroundState.GetContactSetList)
                 {
                     // Unlike the branch above, the user data here is already a user id.
-                    string u1 = (string)action.UserData;
+                    string userId = (string)action.UserData;
                     FlickrNet.Flickr f = FriendlyFlickr.Flickr();
-                    Photosets photostes = f.PhotosetsGetList(u1);
+                    Photosets photostes = f.PhotosetsGetList(userId);
 
                     if (worker.CancellationPending)
                     {
@@ -862,14 +862,14 @@ namespace WindowsLiveWriter.Friendly.Flickr
                         // The page count rounds up. For example, 45 photos at 20 per page gives 45
                         // / 20 = 2 with remainder 5, so there are 3 pages. mySerachCount must be
                         // above zero here, since it is the divisor.
-                        int num = set.NumberOfPhotos / this.mySerachCount;
+                        int pageCount = set.NumberOfPhotos / this.mySerachCount;
                         if ((set.NumberOfPhotos % this.mySerachCount) != 0)
                         {
-                            num += 1;
+                            pageCount += 1;
                         }
 
                         this.mySearchTotalCount = set.NumberOfPhotos;
-                        this.mySearchTotalPage = num;
+                        this.mySearchTotalPage = pageCount;
 
                         if (worker.CancellationPending)
                         {
