@@ -616,9 +616,9 @@ namespace WindowsLiveWriter.Friendly.Flickr
         /// from the first lookup leads to the email attempt. Returns null for empty input or when
         /// both lookups fail.
         /// </summary>
-        private FlickrNet.FoundUser GetUser(String str)
+        private FlickrNet.FoundUser GetUser(String login)
         {
-            if (str.Length == 0)
+            if (login.Length == 0)
             {
                 return null;
             }
@@ -626,7 +626,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             try
             {
                 client = FriendlyFlickr.Flickr();
-                FlickrNet.FoundUser user = client.PeopleFindByUsername(str);
+                FlickrNet.FoundUser user = client.PeopleFindByUsername(login);
                 return user;
             }
             catch
@@ -634,7 +634,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 try
                 {
                     client = FriendlyFlickr.Flickr();
-                    FlickrNet.FoundUser user = client.PeopleFindByEmail(str);
+                    FlickrNet.FoundUser user = client.PeopleFindByEmail(login);
                     return user;
                 }
                 catch
@@ -648,7 +648,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
         {
             // Assumes mySearchUserData holds the BackgroundAction of the last search. It is read
             // before being cleared, and a null here fails on the BackgroundState check below.
-            BackgroundAction workbook = (BackgroundAction)mySearchUserData;
+            BackgroundAction lastSearch = (BackgroundAction)mySearchUserData;
             mySearchUserData = null;
             mySearchHashCode = 0;
             toolStripProgressBar1.Maximum = 0;
@@ -663,24 +663,24 @@ namespace WindowsLiveWriter.Friendly.Flickr
             }
             // Only the photo search options carry the page number. They are updated in place and
             // re-queued; the other modes are re-queued with their original data unchanged.
-            if( workbook.BackgroundState == BackgroundState.SearchPhoto)
+            if( lastSearch.BackgroundState == BackgroundState.SearchPhoto)
             {
-                FlickrNet.PhotoSearchOptions FlickrSearchOptions = (FlickrNet.PhotoSearchOptions)workbook.UserData;
+                FlickrNet.PhotoSearchOptions FlickrSearchOptions = (FlickrNet.PhotoSearchOptions)lastSearch.UserData;
                 FlickrSearchOptions.Page = mySearchPage;
                 CreateBackgroundAction(BackgroundState.SearchPhoto, FlickrSearchOptions);
             }
-            else if (workbook.BackgroundState == BackgroundState.SearchContactNewPhoto)
+            else if (lastSearch.BackgroundState == BackgroundState.SearchContactNewPhoto)
             {
                 CreateBackgroundAction(BackgroundState.SearchContactNewPhoto);
             }
-            else if (workbook.BackgroundState == BackgroundState.SearchFavorites)
+            else if (lastSearch.BackgroundState == BackgroundState.SearchFavorites)
             {
-                Favorites s = (Favorites)workbook.UserData;
+                Favorites s = (Favorites)lastSearch.UserData;
                 CreateBackgroundAction(BackgroundState.SearchFavorites, s);
             }
-            else if (workbook.BackgroundState == BackgroundState.SerachSet)
+            else if (lastSearch.BackgroundState == BackgroundState.SerachSet)
             {
-                FlickrNet.Photoset ps = (FlickrNet.Photoset)workbook.UserData;
+                FlickrNet.Photoset ps = (FlickrNet.Photoset)lastSearch.UserData;
                 CreateBackgroundAction(BackgroundState.SerachSet, ps);
             }
         }
@@ -689,7 +689,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
         {
             // Same precondition as button4_Click: mySearchUserData must hold the last search's
             // BackgroundAction.
-            BackgroundAction workbook = (BackgroundAction)mySearchUserData;
+            BackgroundAction lastSearch = (BackgroundAction)mySearchUserData;
             mySearchUserData = null;
             mySearchHashCode = 0;
             toolStripProgressBar1.Maximum = 0;
@@ -703,24 +703,24 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 mySearchPage++;
             }
-            if( workbook.BackgroundState == BackgroundState.SearchPhoto)
+            if( lastSearch.BackgroundState == BackgroundState.SearchPhoto)
             {
-                FlickrNet.PhotoSearchOptions FlickrSearchOptions = (FlickrNet.PhotoSearchOptions)workbook.UserData;
+                FlickrNet.PhotoSearchOptions FlickrSearchOptions = (FlickrNet.PhotoSearchOptions)lastSearch.UserData;
                 FlickrSearchOptions.Page = mySearchPage;
                 CreateBackgroundAction(BackgroundState.SearchPhoto, FlickrSearchOptions);
             }
-            else if (workbook.BackgroundState == BackgroundState.SearchContactNewPhoto)
+            else if (lastSearch.BackgroundState == BackgroundState.SearchContactNewPhoto)
             {
                 CreateBackgroundAction(BackgroundState.SearchContactNewPhoto);
             }
-            else if (workbook.BackgroundState == BackgroundState.SearchFavorites)
+            else if (lastSearch.BackgroundState == BackgroundState.SearchFavorites)
             {
-                Favorites s = (Favorites)workbook.UserData;
+                Favorites s = (Favorites)lastSearch.UserData;
                 CreateBackgroundAction(BackgroundState.SearchFavorites, s);
             }
-            else if (workbook.BackgroundState == BackgroundState.SerachSet)
+            else if (lastSearch.BackgroundState == BackgroundState.SerachSet)
             {
-                FlickrNet.Photoset ps = (FlickrNet.Photoset)workbook.UserData;
+                FlickrNet.Photoset ps = (FlickrNet.Photoset)lastSearch.UserData;
                 CreateBackgroundAction(BackgroundState.SerachSet, ps);
             }
         }
@@ -972,23 +972,23 @@ namespace WindowsLiveWriter.Friendly.Flickr
             return html;
         }
 
-        public static string ParserString(string originalStr, string parser1)
+        public static string ParserString(string originalStr, string separator)
         {
             try
             {
                 StringBuilder parserstring = new StringBuilder();
                 // Empty pieces are dropped before rejoining with ", ", so "a;b;;c" split on ";"
                 // gives "a, b, c". Any exception, such as null input, yields "".
-                String[] subStr1 = originalStr.Split(new string[] { parser1 }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (String str1 in subStr1)
+                String[] pieces = originalStr.Split(new string[] { separator }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (String piece in pieces)
                 {
                     if (parserstring.Length == 0)
                     {
-                        parserstring.Append(String.Format("{0}", str1));
+                        parserstring.Append(String.Format("{0}", piece));
                     }
                     else
                     {
-                        parserstring.Append(String.Format(", {0}", str1));
+                        parserstring.Append(String.Format(", {0}", piece));
                     }
                 }
                 return parserstring.ToString();
@@ -998,45 +998,45 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 return String.Empty;
             }
         }
-        public static string GetParserString(string originalStr, string parser1, int getIndex)
+        public static string GetParserString(string originalStr, string separator, int getIndex)
         {
             try
             {
-                String[] subStr = originalStr.Split(new string[] { parser1 }, StringSplitOptions.RemoveEmptyEntries);
+                String[] pieces = originalStr.Split(new string[] { separator }, StringSplitOptions.RemoveEmptyEntries);
                 // getIndex is 1-based. Example: "a;b;c" split on ";" gives "b" for 2 and "" for 0
                 // or 4.
-                if (getIndex < 1 || getIndex > subStr.Length)
+                if (getIndex < 1 || getIndex > pieces.Length)
                 {
                     return String.Empty;
                 }
-                return subStr[getIndex - 1];
+                return pieces[getIndex - 1];
             }
             catch
             {
                 return String.Empty;
             }
         }
-        public static string ParserString(string originalStr, string parser1, string parser2, int splitIndex)
+        public static string ParserString(string originalStr, string separator, string fieldSeparator, int splitIndex)
         {
             try
             {
                 StringBuilder parserstring = new StringBuilder();
-                String[] subStr1 = originalStr.Split(new string[] { parser1 }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (String str1 in subStr1)
+                String[] pieces = originalStr.Split(new string[] { separator }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (String piece in pieces)
                 {
                     // Pieces are split with StringSplitOptions.None so empty fields keep their
                     // positions. Example: "k1=v1;k2=v2" with ";" and "=" at splitIndex 1 gives
                     // "v1, v2". If any piece lacks that index, the exception is caught and the
                     // whole result is empty.
-                    String[] subStr2 = str1.Split(new string[] { parser2 }, StringSplitOptions.None);
+                    String[] fields = piece.Split(new string[] { fieldSeparator }, StringSplitOptions.None);
 
                     if (parserstring.Length == 0)
                     {
-                        parserstring.Append(String.Format("{0}", subStr2[splitIndex]));
+                        parserstring.Append(String.Format("{0}", fields[splitIndex]));
                     }
                     else
                     {
-                        parserstring.Append(String.Format(", {0}", subStr2[splitIndex]));
+                        parserstring.Append(String.Format(", {0}", fields[splitIndex]));
                     }
                 }
                 return parserstring.ToString();
@@ -1046,20 +1046,20 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 return String.Empty;
             }
         }
-        public static string GetParserString(string originalStr, string parser1, string parser2, int splitIndex, int getIndex)
+        public static string GetParserString(string originalStr, string separator, string fieldSeparator, int splitIndex, int getIndex)
         {
             try
             {
-                String[] subStr1 = originalStr.Split(new string[] { parser1 }, StringSplitOptions.RemoveEmptyEntries);
-                if (getIndex < 1 || getIndex > subStr1.Length)
+                String[] pieces = originalStr.Split(new string[] { separator }, StringSplitOptions.RemoveEmptyEntries);
+                if (getIndex < 1 || getIndex > pieces.Length)
                 {
                     return String.Empty;
                 }
                 // getIndex is 1-based and splitIndex is 0-based. Example: "k1=v1;k2=v2" with
                 // getIndex 2 and splitIndex 1 gives "v2". An out-of-range splitIndex throws and
                 // yields "".
-                String[] subStr2 = subStr1[getIndex - 1].Split(new string[] { parser2 }, StringSplitOptions.None);
-                return subStr2[splitIndex];
+                String[] fields = pieces[getIndex - 1].Split(new string[] { fieldSeparator }, StringSplitOptions.None);
+                return fields[splitIndex];
             }
             catch
             {
