@@ -128,13 +128,11 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 StringBuilder sb = new StringBuilder();
 
-                string temp = ff_photo.PhotoInfo.Set;
-
                 // Sets are stored as entries joined by "[:::SetParameter:::]". Each entry holds
                 // fields joined by "[:::Parameter:::]", and field 1 is shown. For example
                 // "a[:::Parameter:::]Trip[:::SetParameter:::]b[:::Parameter:::]Home" gives "Trip,
                 // Home". Every entry must contain the inner separator, or the [1] index throws.
-                foreach (string keyvalue in temp.Split(new string[] { "[:::SetParameter:::]" },
+                foreach (string keyvalue in ff_photo.PhotoInfo.Set.Split(new string[] { "[:::SetParameter:::]" },
                     StringSplitOptions.RemoveEmptyEntries))
                 {
                     string n = keyvalue.Split(new string[] { "[:::Parameter:::]" },

@@ -445,14 +445,12 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 // array, and any other target receives prepared HTML.
                 if (kmlFileCreator1.Visible)
                 {                  
-                    FFPhoto[] ffP = myPhotoGrid.GetSelectedItems();
-                    myPhotoGrid.DoDragDrop(ffP, DragDropEffects.Copy | DragDropEffects.Move);
+                    myPhotoGrid.DoDragDrop(myPhotoGrid.GetSelectedItems(), DragDropEffects.Copy | DragDropEffects.Move);
                     return;
                 }
                 if (editorFrm1.Visible)
                 {
-                    FFPhoto[] ffP = myPhotoGrid.GetSelectedItems();
-                    myPhotoGrid.DoDragDrop(ffP, DragDropEffects.Copy | DragDropEffects.Move);
+                    myPhotoGrid.DoDragDrop(myPhotoGrid.GetSelectedItems(), DragDropEffects.Copy | DragDropEffects.Move);
                     return;
                 }
                 // The item order of comboBox3 must match the PhotoSizeType enum order, because the
@@ -626,16 +624,14 @@ namespace WindowsLiveWriter.Friendly.Flickr
             try
             {
                 client = FriendlyFlickr.Flickr();
-                FlickrNet.FoundUser user = client.PeopleFindByUsername(login);
-                return user;
+                return client.PeopleFindByUsername(login);
             }
             catch
             {
                 try
                 {
                     client = FriendlyFlickr.Flickr();
-                    FlickrNet.FoundUser user = client.PeopleFindByEmail(login);
-                    return user;
+                    return client.PeopleFindByEmail(login);
                 }
                 catch
                 {
