@@ -16,7 +16,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
         /// <summary>
         /// Backing delegate for CreateHtmlEvent.
         /// </summary>
-        private CreateHtmlHandler ax;
+        private CreateHtmlHandler myCreateHtml;
         private FFPhoto myFFPhoto;
 
         private TabPage myTabPage;
@@ -135,16 +135,16 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 foreach (string keyvalue in ff_photo.PhotoInfo.Set.Split(new string[] { "[:::SetParameter:::]" },
                     StringSplitOptions.RemoveEmptyEntries))
                 {
-                    string n = keyvalue.Split(new string[] { "[:::Parameter:::]" },
+                    string setTitle = keyvalue.Split(new string[] { "[:::Parameter:::]" },
                         StringSplitOptions.None)[1];
 
                     if (sb.Length == 0)
                     {
-                        sb.Append(string.Format("{0}", n));
+                        sb.Append(string.Format("{0}", setTitle));
                     }
                     else
                     {
-                        sb.Append(string.Format(", {0}", n));
+                        sb.Append(string.Format(", {0}", setTitle));
                     }
                 }
 
@@ -250,7 +250,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
         }
 
         /// <summary>
-        /// Explicit accessors guard changes to ax with a lock on this instance.
+        /// Explicit accessors guard changes to myCreateHtml with a lock on this instance.
         /// </summary>
         public event CreateHtmlHandler CreateHtmlEvent
         {
@@ -258,7 +258,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 lock (this)
                 {
-                    ax += value;
+                    myCreateHtml += value;
                 }
             }
 
@@ -266,7 +266,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 lock (this)
                 {
-                    ax -= value;
+                    myCreateHtml -= value;
                 }
             }
         }
@@ -655,13 +655,13 @@ namespace WindowsLiveWriter.Friendly.Flickr
         {
             if (myCanDragDrop)
             {
-                if (ax != null)
+                if (myCreateHtml != null)
                 {
                     // The cast assumes PhotoSizeType values follow the combo order 0 to 5. The
                     // subscriber turns the size into the dragged text.
-                    string url = ax.Invoke(this, (PhotoSizeType)comboBox1.SelectedIndex);
+                    string html = myCreateHtml.Invoke(this, (PhotoSizeType)comboBox1.SelectedIndex);
 
-                    pictureBox1.DoDragDrop(url, DragDropEffects.Copy | DragDropEffects.Move);
+                    pictureBox1.DoDragDrop(html, DragDropEffects.Copy | DragDropEffects.Move);
                     // The drag loop takes the button's release, so MouseUp does not clear the flag.
                     myCanDragDrop = false;
                 }
