@@ -494,7 +494,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             try
             {
                 BackgroundAction action = (BackgroundAction)e.Argument;
-                if (action.BackgroundState == BackgroundState.CHECK_VERSION)
+                if (action.BackgroundState == BackgroundState.CheckVersion)
                 {
                     // The old version file is deleted first. A file at this path afterwards can
                     // only have come from this download. The result is the file path, not its

@@ -595,14 +595,14 @@ namespace WindowsLiveWriter.Friendly.Flickr
 
       #region store setting
       if (radioButton1.Checked)
-        FriendlyFlickr.Settings.SearchUploadedType = SearchUploadedType.Anyone;
+        FriendlyFlickr.Settings.SearchUploadedType = SearchUploadedType.AnyUser;
       else if (radioButton2.Checked)
         FriendlyFlickr.Settings.SearchUploadedType = SearchUploadedType.Username;
       else if (radioButton7.Checked)
         FriendlyFlickr.Settings.SearchUploadedType = SearchUploadedType.Contacts;
       FriendlyFlickr.Settings.UploadedBy = textBox1.Text;
       if (radioButton3.Checked)
-        FriendlyFlickr.Settings.SearchType = SearchType.AllImages;
+        FriendlyFlickr.Settings.SearchType = SearchType.Recent;
       else if (radioButton5.Checked)
         FriendlyFlickr.Settings.SearchType = SearchType.Tag;
       else if (radioButton4.Checked)

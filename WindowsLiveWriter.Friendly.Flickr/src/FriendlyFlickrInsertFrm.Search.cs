@@ -237,7 +237,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             {
                 // The sentinel stays in place for any size type not matched below.
                 url = StaticParameter.ErrorPhotoUrl;
-                if (type == PhotoSizeType.SquareThumbnail)
+                if (type == PhotoSizeType.Square)
                 {
                     url = ffp.SquareThumbnailUrl;
                 }
@@ -296,7 +296,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 foreach (FFPhoto ffp in myPhotoGrid.GetSelectedItems())
                 {
                     url = StaticParameter.ErrorPhotoUrl;
-                    if (type == PhotoSizeType.SquareThumbnail)
+                    if (type == PhotoSizeType.Square)
                     {
                         url = ffp.SquareThumbnailUrl;
                     }
@@ -370,7 +370,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                     foreach (FFPhoto ffp in myPhotoGrid.GetSelectedItems())
                 {
                     url = StaticParameter.ErrorPhotoUrl;
-                    if (type == PhotoSizeType.SquareThumbnail)
+                    if (type == PhotoSizeType.Square)
                     {
                         url = ffp.SquareThumbnailUrl;
                     }
@@ -846,7 +846,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             // The title is encoded once and reused for alt, the link title and the caption.
             String title = WebUtility.HtmlEncode(ff_photo.Photo.Title);
             String url = StaticParameter.ErrorPhotoUrl;
-            if (size == PhotoSizeType.SquareThumbnail)
+            if (size == PhotoSizeType.Square)
             {
                 url = ff_photo.SquareThumbnailUrl;
             }

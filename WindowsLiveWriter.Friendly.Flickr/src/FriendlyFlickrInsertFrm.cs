@@ -59,7 +59,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
                 {
                     MessageBox.Show(this, Resource.GetString("Resource_011"), string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
-                else if (action.BackgroundState == BackgroundState.CheckForUpdateNewVersion
+                else if (action.BackgroundState == BackgroundState.CheckVersion
                     || action.BackgroundState == BackgroundState.GetUserInfo
                     || action.BackgroundState == BackgroundState.GetContactList)
                 {
@@ -193,7 +193,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             try
             {
                 BackgroundAction action = (BackgroundAction)e.UserState;
-                if (action.BackgroundState == BackgroundState.CheckForUpdateNewVersion)
+                if (action.BackgroundState == BackgroundState.CheckVersion)
                 {
                     string file = ((string)action.Result);
                     StreamReader reader = null;
