@@ -102,7 +102,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
 
             // Setting the index raises comboBox1_SelectedIndexChanged, which starts loading the
             // Small size, so myFFPhoto must already be assigned above.
-            comboBox1.SelectedIndex = 2;
+            comboBox1.SelectedIndex = (int)PhotoSizeType.Small;
 
             // Setting DataSource lets the grid generate columns named after the row properties, so
             // the "Name" and "Value" lookups below only work while PhotoInfoBindingSource keeps
