@@ -437,7 +437,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             }
         }
 
-        private void photo_DragDropEvent(Object size)
+        private void photo_DragDropEvent(Object source)
         {
             if (myPhotoGrid.GetSelectedItems().Length > 0)
             {
