@@ -437,7 +437,7 @@ namespace WindowsLiveWriter.Friendly.Flickr
             }
         }
 
-        private void photo_DragDropEvent(Object source)
+        private void photo_DragDropEvent(Object sender)
         {
             if (myPhotoGrid.GetSelectedItems().Length > 0)
             {
